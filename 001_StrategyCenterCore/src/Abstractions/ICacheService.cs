@@ -1,0 +1,11 @@
+namespace StrategyCenter.Core.Abstractions;
+
+public interface ICacheService
+{
+    TValue GetValue<TValue>(string cacheKey);
+    /// <summary>
+    /// A null cacheDuration leaves the expiry to the implementation.
+    /// </summary>
+    void SetValue<TValue>(string cacheKey, TValue value, TimeSpan? cacheDuration);
+    void RemoveKey(string cacheKey);
+}

@@ -1,0 +1,13 @@
+using FuturesAI.SharedKernel;
+
+namespace StrategyCenter.Core.Abstractions
+{
+    public interface IDomainEventDispatcher
+    {
+        /// <summary>
+        /// Contract: dispatch the pending domain events of the given entities, then clear them.
+        /// </summary>
+        Task DispatchAndClearDomainEvents(IEnumerable<IEntity> entities);
+        Task DispatchAndClearDomainEvents(IEntity entity);
+    }
+}

@@ -1,0 +1,17 @@
+using StrategyCenter.Core.Domain.Shared;
+using FuturesAI.SharedKernel.Specifications;
+
+namespace StrategyCenter.Core.Domain.Specifications;
+
+/// <summary>
+/// Loads a single instrument by symbol root, with its market hours included.
+/// </summary>
+public sealed class GetInstrumentSpecification : Specification<InstrumentEntity>
+{
+    public GetInstrumentSpecification(SymbolRoot symbolRoot)
+    {
+        Query
+            .Where(i => i.Id == symbolRoot)
+            .Include(i => i.MarketHours );
+    }
+}

@@ -1,0 +1,17 @@
+using SeldeVia.SharedKernel.Monads;
+using MediatR;
+using StrategyCenter.Core.Exceptions;
+using StrategyCenter.Core.Interfaces.Configurations;
+using StrategyCenter.Core.UseCases.InternalOrders.ExecuteStrategyOrders;
+
+namespace StrategyCenter.Core.UseCases.InternalOrders.RestoreBetamatrix;
+
+/// <summary>
+/// Requests restoring Betamatrix-held orders for one symbol and strategy from OnlineDatetime;
+/// result reports success or failure.
+/// </summary>
+public sealed record RestoreBetamatrixOrdersCommand(
+    int StrategyId,
+    int BetamatrixStrategyId,
+    string Symbol,
+    DateTime OnlineDatetime) : ICommand<Result<bool>>;
