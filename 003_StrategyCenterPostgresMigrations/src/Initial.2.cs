@@ -32,8 +32,8 @@ namespace StrategyCenter.Postgres.Migrations
                     table.PrimaryKey("PK_auditLog", x => x.id);
                 });
 
-            // settlementPrice is required here, while nextContractPrice may be null. A rule can
-            // therefore be stored before the price of the next contract is known.
+            // settlementPrice and nextContractPrice may both be null, so a rule can be stored
+            // before either contract price is known.
             migrationBuilder.CreateTable(
                 name: "contractRollRule",
                 columns: table => new
@@ -41,7 +41,7 @@ namespace StrategyCenter.Postgres.Migrations
                     symbolRoot = table.Column<string>(type: "character varying(30)", maxLength: 30, nullable: false),
                     previousContractMonth = table.Column<string>(type: "character varying(10)", maxLength: 10, nullable: false),
                     nextContractMonth = table.Column<string>(type: "character varying(10)", maxLength: 10, nullable: false),
-                    settlementPrice = table.Column<decimal>(type: "decimal(15,5)", nullable: false),
+                    settlementPrice = table.Column<decimal>(type: "decimal(15,5)", nullable: true),
                     nextContractPrice = table.Column<decimal>(type: "decimal(15,5)", nullable: true),
                     scheduleDatetime = table.Column<DateTime>(type: "timestamp with time zone", nullable: false),
                     triggered = table.Column<bool>(type: "boolean", nullable: false, defaultValue: false),
@@ -101,6 +101,42 @@ namespace StrategyCenter.Postgres.Migrations
                     table.PrimaryKey("PK_eventLog", x => x.id);
                 });
 
+            // Market hours are keyed by name, and instruments refer to them through
+            // marketHoursName. The timezone is limited to 50 characters. The sessions are stored
+            // as free text.
+            migrationBuilder.CreateTable(
+                name: "marketHours",
+                columns: table => new
+                {
+                    name = table.Column<string>(type: "character varying(64)", maxLength: 64, nullable: false),
+                    timezone = table.Column<string>(type: "character varying(50)", maxLength: 50, nullable: false),
+                    tradingSessions = table.Column<string>(type: "text", nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_marketHours", x => x.name);
+                });
+
+            // The account string is the key, limited to 128 characters. Login and upload are
+            // enabled by default. ReadableStrategies is unbounded text, while role is limited to
+            // 14 characters.
+            migrationBuilder.CreateTable(
+                name: "user",
+                columns: table => new
+                {
+                    account = table.Column<string>(type: "character varying(128)", maxLength: 128, nullable: false),
+                    enableLogin = table.Column<bool>(type: "boolean", nullable: false, defaultValue: true),
+                    enableUpload = table.Column<bool>(type: "boolean", nullable: false, defaultValue: true),
+                    name = table.Column<string>(type: "character varying(128)", maxLength: 128, nullable: false),
+                    password = table.Column<string>(type: "character varying(128)", maxLength: 128, nullable: false),
+                    ReadableStrategies = table.Column<string>(type: "text", nullable: false),
+                    role = table.Column<string>(type: "character varying(14)", maxLength: 14, nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_user", x => x.account);
+                });
+
             // priceTick and bigPointValue default to 1 when an insert leaves them out.
             // enableTrading and enableDisplay default to false. slippagePoint is decimal(6,3),
             // which caps it at 999.999. marketHoursName is typed varchar(64) to match the key of
@@ -130,6 +166,55 @@ namespace StrategyCenter.Postgres.Migrations
                 constraints: table =>
                 {
                     table.PrimaryKey("PK_instrument", x => x.symbolRoot);
+                    table.ForeignKey(
+                        name: "FK_instrument_marketHours_marketHoursName",
+                        column: x => x.marketHoursName,
+                        principalTable: "marketHours",
+                        principalColumn: "name",
+                        onDelete: ReferentialAction.Restrict);
+                });
+
+            // New strategies start with trading and subscription off, but with upload and contract
+            // roll on, when those columns are left out. maxPosition and barInterval have no
+            // database range check.
+            migrationBuilder.CreateTable(
+                name: "strategy",
+                columns: table => new
+                {
+                    Id = table.Column<int>(type: "integer", nullable: false)
+                        .Annotation("Npgsql:ValueGenerationStrategy", NpgsqlValueGenerationStrategy.IdentityByDefaultColumn),
+                    name = table.Column<string>(type: "character varying(200)", maxLength: 200, nullable: false),
+                    displayName = table.Column<string>(type: "character varying(200)", maxLength: 200, nullable: false),
+                    barType = table.Column<string>(type: "character varying(7)", maxLength: 7, nullable: false),
+                    barInterval = table.Column<int>(type: "integer", nullable: false),
+                    symbolRoot = table.Column<string>(type: "character varying(30)", maxLength: 30, nullable: false),
+                    currency = table.Column<string>(type: "character varying(3)", maxLength: 3, nullable: false),
+                    maxPosition = table.Column<int>(type: "integer", nullable: false),
+                    tradingSymbolRoots = table.Column<string>(type: "text", nullable: false),
+                    initialCapital = table.Column<decimal>(type: "decimal(15, 3)", nullable: false),
+                    description = table.Column<string>(type: "character varying(3000)", maxLength: 3000, nullable: false),
+                    enableTrading = table.Column<bool>(type: "boolean", nullable: false, defaultValue: false),
+                    enableSubscription = table.Column<bool>(type: "boolean", nullable: false, defaultValue: false),
+                    enableUpload = table.Column<bool>(type: "boolean", nullable: false, defaultValue: true),
+                    enableContractRoll = table.Column<bool>(type: "boolean", nullable: false, defaultValue: true),
+                    userAccount = table.Column<string>(type: "character varying(128)", maxLength: 128, nullable: false),
+                    updatedDatetime = table.Column<DateTime>(type: "timestamp with time zone", nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_strategy", x => x.Id);
+                    table.ForeignKey(
+                        name: "FK_strategy_instrument_symbolRoot",
+                        column: x => x.symbolRoot,
+                        principalTable: "instrument",
+                        principalColumn: "symbolRoot",
+                        onDelete: ReferentialAction.Restrict);
+                    table.ForeignKey(
+                        name: "FK_strategy_user_userAccount",
+                        column: x => x.userAccount,
+                        principalTable: "user",
+                        principalColumn: "account",
+                        onDelete: ReferentialAction.Cascade);
                 });
 
             // The id is an identity BY DEFAULT column, so an insert may supply its own id.
@@ -149,29 +234,19 @@ namespace StrategyCenter.Postgres.Migrations
                     orderType = table.Column<string>(type: "character varying(10)", maxLength: 10, nullable: false),
                     timeInForce = table.Column<string>(type: "character varying(3)", maxLength: 3, nullable: false),
                     positionType = table.Column<string>(type: "character varying(1)", maxLength: 1, nullable: false),
-                    status = table.Column<string>(type: "character varying(24)", maxLength: 24, nullable: false),
+                    status = table.Column<string>(type: "character varying(24)", maxLength: 24, nullable: true),
                     createdDatetime = table.Column<DateTime>(type: "timestamp with time zone", nullable: false),
                     dealedDatetime = table.Column<DateTime>(type: "timestamp with time zone", nullable: true)
                 },
                 constraints: table =>
                 {
                     table.PrimaryKey("PK_internalOrder", x => x.id);
-                });
-
-            // Market hours are keyed by name, and instruments refer to them through
-            // marketHoursName. The timezone is limited to 50 characters. The sessions are stored
-            // as free text.
-            migrationBuilder.CreateTable(
-                name: "marketHours",
-                columns: table => new
-                {
-                    name = table.Column<string>(type: "character varying(64)", maxLength: 64, nullable: false),
-                    timezone = table.Column<string>(type: "character varying(50)", maxLength: 50, nullable: false),
-                    tradingSessions = table.Column<string>(type: "text", nullable: false)
-                },
-                constraints: table =>
-                {
-                    table.PrimaryKey("PK_marketHours", x => x.name);
+                    table.ForeignKey(
+                        name: "FK_internalOrder_strategy_strategyId",
+                        column: x => x.strategyId,
+                        principalTable: "strategy",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
                 });
 
             // This table has the same column set and identity behaviour as internalOrder. A change
@@ -190,13 +265,19 @@ namespace StrategyCenter.Postgres.Migrations
                     orderType = table.Column<string>(type: "character varying(10)", maxLength: 10, nullable: false),
                     timeInForce = table.Column<string>(type: "character varying(3)", maxLength: 3, nullable: false),
                     positionType = table.Column<string>(type: "character varying(1)", maxLength: 1, nullable: false),
-                    status = table.Column<string>(type: "character varying(24)", maxLength: 24, nullable: false),
+                    status = table.Column<string>(type: "character varying(24)", maxLength: 24, nullable: true),
                     createdDatetime = table.Column<DateTime>(type: "timestamp with time zone", nullable: false),
                     dealedDatetime = table.Column<DateTime>(type: "timestamp with time zone", nullable: true)
                 },
                 constraints: table =>
                 {
                     table.PrimaryKey("PK_order", x => x.id);
+                    table.ForeignKey(
+                        name: "FK_order_strategy_strategyId",
+                        column: x => x.strategyId,
+                        principalTable: "strategy",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
                 });
 
             // The key allows one row per strategy and period, so recomputing a period must update
@@ -224,6 +305,7 @@ namespace StrategyCenter.Postgres.Migrations
                     maxSingleTradeLoss = table.Column<decimal>(type: "decimal(20,5)", nullable: false),
                     maxDrawdown = table.Column<decimal>(type: "decimal(20,5)", nullable: false),
                     maxDrawdownRatio = table.Column<decimal>(type: "decimal(12,3)", nullable: false),
+                    drawdown = table.Column<decimal>(type: "decimal(20,5)", nullable: false),
                     avgWin = table.Column<decimal>(type: "decimal(20,5)", nullable: false),
                     avgLoss = table.Column<decimal>(type: "decimal(20,5)", nullable: false),
                     winRate = table.Column<decimal>(type: "decimal(6,3)", nullable: false),
@@ -233,6 +315,12 @@ namespace StrategyCenter.Postgres.Migrations
                 constraints: table =>
                 {
                     table.PrimaryKey("PK_performanceOverview", x => new { x.strategyId, x.period });
+                    table.ForeignKey(
+                        name: "FK_performanceOverview_strategy_strategyId",
+                        column: x => x.strategyId,
+                        principalTable: "strategy",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
                 });
 
             // The key allows one snapshot per strategy per instant. timestamp with time zone
@@ -254,6 +342,12 @@ namespace StrategyCenter.Postgres.Migrations
                 constraints: table =>
                 {
                     table.PrimaryKey("PK_portfolio", x => new { x.strategyId, x.datetime });
+                    table.ForeignKey(
+                        name: "FK_portfolio_strategy_strategyId",
+                        column: x => x.strategyId,
+                        principalTable: "strategy",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
                 });
 
             // The id is a uuid with no database default, so the caller must supply it. Each entry
@@ -276,37 +370,12 @@ namespace StrategyCenter.Postgres.Migrations
                 constraints: table =>
                 {
                     table.PrimaryKey("PK_positionChangeLog", x => x.id);
-                });
-
-            // New strategies start with trading and subscription off, but with upload and contract
-            // roll on, when those columns are left out. maxPosition and barInterval have no
-            // database range check.
-            migrationBuilder.CreateTable(
-                name: "strategy",
-                columns: table => new
-                {
-                    id = table.Column<int>(type: "integer", nullable: false)
-                        .Annotation("Npgsql:ValueGenerationStrategy", NpgsqlValueGenerationStrategy.IdentityByDefaultColumn),
-                    name = table.Column<string>(type: "character varying(200)", maxLength: 200, nullable: false),
-                    displayName = table.Column<string>(type: "character varying(200)", maxLength: 200, nullable: false),
-                    barType = table.Column<string>(type: "character varying(7)", maxLength: 7, nullable: false),
-                    barInterval = table.Column<int>(type: "integer", nullable: false),
-                    symbolRoot = table.Column<string>(type: "character varying(30)", maxLength: 30, nullable: false),
-                    currency = table.Column<string>(type: "character varying(3)", maxLength: 3, nullable: false),
-                    maxPosition = table.Column<int>(type: "integer", nullable: false),
-                    tradingSymbolRoots = table.Column<string>(type: "text", nullable: false),
-                    initialCapital = table.Column<decimal>(type: "decimal(15, 3)", nullable: false),
-                    description = table.Column<string>(type: "character varying(3000)", maxLength: 3000, nullable: false),
-                    enableTrading = table.Column<bool>(type: "boolean", nullable: false, defaultValue: false),
-                    enableSubscription = table.Column<bool>(type: "boolean", nullable: false, defaultValue: false),
-                    enableUpload = table.Column<bool>(type: "boolean", nullable: false, defaultValue: true),
-                    enableContractRoll = table.Column<bool>(type: "boolean", nullable: false, defaultValue: true),
-                    userAccount = table.Column<string>(type: "character varying(128)", maxLength: 128, nullable: false),
-                    updatedDatetime = table.Column<DateTime>(type: "timestamp with time zone", nullable: false)
-                },
-                constraints: table =>
-                {
-                    table.PrimaryKey("PK_strategy", x => x.id);
+                    table.ForeignKey(
+                        name: "FK_positionChangeLog_strategy_strategyId",
+                        column: x => x.strategyId,
+                        principalTable: "strategy",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
                 });
 
             // The composite key rejects the same tag twice on one strategy. Tags that differ only
@@ -321,6 +390,12 @@ namespace StrategyCenter.Postgres.Migrations
                 constraints: table =>
                 {
                     table.PrimaryKey("PK_strategyTag", x => new { x.strategyId, x.tagName });
+                    table.ForeignKey(
+                        name: "FK_strategyTag_strategy_strategyId",
+                        column: x => x.strategyId,
+                        principalTable: "strategy",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
                 });
 
             // archivedGroupId defaults to -1 and simulated defaults to false, but only when the
@@ -348,26 +423,12 @@ namespace StrategyCenter.Postgres.Migrations
                 constraints: table =>
                 {
                     table.PrimaryKey("PK_transaction", x => x.id);
-                });
-
-            // The account string is the key, limited to 128 characters. Login and upload are
-            // enabled by default. readableStrategies is unbounded text, while role is limited to
-            // 14 characters.
-            migrationBuilder.CreateTable(
-                name: "user",
-                columns: table => new
-                {
-                    account = table.Column<string>(type: "character varying(128)", maxLength: 128, nullable: false),
-                    enableLogin = table.Column<bool>(type: "boolean", nullable: false, defaultValue: true),
-                    enableUpload = table.Column<bool>(type: "boolean", nullable: false, defaultValue: true),
-                    name = table.Column<string>(type: "character varying(128)", maxLength: 128, nullable: false),
-                    password = table.Column<string>(type: "character varying(128)", maxLength: 128, nullable: false),
-                    readableStrategies = table.Column<string>(type: "text", nullable: false),
-                    role = table.Column<string>(type: "character varying(14)", maxLength: 14, nullable: false)
-                },
-                constraints: table =>
-                {
-                    table.PrimaryKey("PK_user", x => x.account);
+                    table.ForeignKey(
+                        name: "FK_transaction_strategy_strategyId",
+                        column: x => x.strategyId,
+                        principalTable: "strategy",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.NoAction);
                 });
 
             // This index supports lookups from market hours to the instruments that use them.
@@ -430,57 +491,6 @@ namespace StrategyCenter.Postgres.Migrations
                 name: "IX_transaction_strategyId",
                 table: "transaction",
                 column: "strategyId");
-        }
-
-        /// <inheritdoc />
-        protected override void Down(MigrationBuilder migrationBuilder)
-        {
-            // This drops every table that Up creates. Indexes are removed with their tables, so
-            // they need no separate drop.
-            migrationBuilder.DropTable(
-                name: "auditLog");
-
-            migrationBuilder.DropTable(
-                name: "contractRollRule");
-
-            migrationBuilder.DropTable(
-                name: "contractSettlementRule");
-
-            migrationBuilder.DropTable(
-                name: "eventLog");
-
-            migrationBuilder.DropTable(
-                name: "instrument");
-
-            migrationBuilder.DropTable(
-                name: "internalOrder");
-
-            migrationBuilder.DropTable(
-                name: "marketHours");
-
-            migrationBuilder.DropTable(
-                name: "order");
-
-            migrationBuilder.DropTable(
-                name: "performanceOverview");
-
-            migrationBuilder.DropTable(
-                name: "portfolio");
-
-            migrationBuilder.DropTable(
-                name: "positionChangeLog");
-
-            migrationBuilder.DropTable(
-                name: "strategy");
-
-            migrationBuilder.DropTable(
-                name: "strategyTag");
-
-            migrationBuilder.DropTable(
-                name: "transaction");
-
-            migrationBuilder.DropTable(
-                name: "user");
         }
     }
 }

@@ -6,9 +6,9 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace StrategyCenter.Postgres.Migrations
 {
+    // [DbContext] and [Migration("20240629010303_Initial")] are declared once, on the partial
+    // class in Initial.Designer.cs.
     /// <inheritdoc />
-    [DbContext(typeof(global::StrategyCenter.Infrastructure.Persistence.SqlDbContext))]
-    [Migration("20240629010303_Initial")]
     public partial class Initial : Migration
     {
         /// <inheritdoc />

@@ -6,9 +6,9 @@ using StrategyCenter.Infrastructure.Persistence;
 
 namespace StrategyCenter.SQLServer.Migrations
 {
+    // [DbContext] and [Migration("20240629010221_Initial")] are declared once, on the partial
+    // class in Initial.2.cs (the designer part).
     /// <inheritdoc />
-    [DbContext(typeof(SqlDbContext))]
-    [Migration("20240629010221_Initial")]
     public partial class Initial : Migration
     {
         /// <inheritdoc />

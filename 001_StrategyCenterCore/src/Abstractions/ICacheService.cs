@@ -6,6 +6,6 @@ public interface ICacheService
     /// <summary>
     /// A null cacheDuration leaves the expiry to the implementation.
     /// </summary>
-    void SetValue<TValue>(string cacheKey, TValue value, TimeSpan? cacheDuration);
+    void SetValue<TValue>(string cacheKey, TValue value, TimeSpan? cacheDuration = null);
     void RemoveKey(string cacheKey);
 }

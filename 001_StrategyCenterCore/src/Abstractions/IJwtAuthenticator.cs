@@ -1,5 +1,5 @@
 using System.Security.Claims;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 
 namespace StrategyCenter.Core.Abstractions;
 

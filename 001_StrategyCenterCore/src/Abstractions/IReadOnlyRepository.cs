@@ -1,6 +1,6 @@
 using System.Linq.Expressions;
-using FuturesAI.SharedKernel.Monads;
-using FuturesAI.SharedKernel.Specifications;
+using SeldeVia.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Specifications;
 using Microsoft.Data.SqlClient;
 using Npgsql;
 using StrategyCenter.Core.Domain.Shared;

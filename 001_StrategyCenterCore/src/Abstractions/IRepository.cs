@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Specifications;
+using SeldeVia.SharedKernel.Specifications;
 using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore.Query;
 

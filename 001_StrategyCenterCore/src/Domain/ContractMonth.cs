@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
-using FuturesAI.SharedKernel;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel;
+using SeldeVia.SharedKernel.Monads;
 
 namespace StrategyCenter.Core.Domain;
 

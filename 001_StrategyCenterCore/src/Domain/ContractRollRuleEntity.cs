@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel;
+using SeldeVia.SharedKernel;
 using StrategyCenter.Core.Domain.Common;
 
 

@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel;
+using SeldeVia.SharedKernel;
 using MediatR;
 
 namespace StrategyCenter.Core.Domain;

@@ -50,8 +50,8 @@ namespace StrategyCenter.Core.Domain {
                                             EventName eventName,
                                             RequestId requestId,
                                             string source,
-                                            string data,
-                                            string description) {
+                                            string data = "",
+                                            string description = "") {
             // Data is cut to its first 300 characters and Description to its first 500, so a
             // 1,000-character payload is stored as 300. Both must be non-null, because Length is
             // read before anything else.

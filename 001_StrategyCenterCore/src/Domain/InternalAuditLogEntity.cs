@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel;
+using SeldeVia.SharedKernel;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.EntityFrameworkCore.Metadata;

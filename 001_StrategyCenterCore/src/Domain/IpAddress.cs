@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel;
+using SeldeVia.SharedKernel;
 
 namespace StrategyCenter.Core.Domain;
 

@@ -16,6 +16,10 @@ public sealed class TransactionId : SingleValueObject<long>, IComparable<Transac
         return new TransactionId(value);
     }
 
+    public static bool operator <=(TransactionId left, TransactionId right) => left.CompareTo(right) <= 0;
+
+    public static bool operator >=(TransactionId left, TransactionId right) => left.CompareTo(right) >= 0;
+
     public int CompareTo(TransactionId? other)
     {
         // A null id sorts before any id, including Null (-1).

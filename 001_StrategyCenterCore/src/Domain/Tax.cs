@@ -1,5 +1,5 @@
-using FuturesAI.SharedKernel;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel;
+using SeldeVia.SharedKernel.Monads;
 
 namespace StrategyCenter.Core.Domain;
 

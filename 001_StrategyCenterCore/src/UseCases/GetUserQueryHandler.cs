@@ -1,6 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 
 using StrategyCenter.Core.Domain;
 using StrategyCenter.Core.Abstractions;

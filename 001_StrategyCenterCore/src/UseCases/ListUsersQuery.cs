@@ -1,7 +1,7 @@
 using StrategyCenter.Core.Domain;
 using StrategyCenter.Core.UseCases.Common;
 
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 
 namespace StrategyCenter.Core.UseCases;
 

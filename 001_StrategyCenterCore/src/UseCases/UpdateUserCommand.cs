@@ -1,5 +1,5 @@
-using FuturesAI.SharedKernel;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel;
+using SeldeVia.SharedKernel.Monads;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Abstractions;

@@ -16,7 +16,7 @@ public sealed class CacheService : ICacheService
         memoryCache = _memoryCache;
     }
 
-    public void SetValue<TValue>(string cacheKey, TValue value, TimeSpan? cacheDuration)
+    public void SetValue<TValue>(string cacheKey, TValue value, TimeSpan? cacheDuration = null)
     {
         var result = memoryCache.Set(cacheKey, value, cacheDuration ?? DefaultCacheDuration);
     }

@@ -1,4 +1,5 @@
 using StrategyCenter.Core.Abstractions;
+using StrategyCenter.Core.Domain.Common;
 using StrategyCenter.Core.Domain.Shared;
 using System.Text.Json;
 
@@ -15,7 +16,7 @@ public sealed class MarketDataProvider : IMarketDataProvider
     public async Task<List<SettlementPriceInfo>> GetSettlementPriceInfosAsync(DateTime datetime) {
         var httpClient = _httpClientFactory.CreateClient();
         // Only the date part is sent. The time of the passed value is dropped.
-        string requestUri = $"https://api.market-data.example/api/market_info/settlement_price?date={datetime:yyyy-MM-dd}";
+        string requestUri = $"{ConfigurationHelper.Config["MarketDataApi"]}/api/market_info/settlement_price?date={datetime:yyyy-MM-dd}";
         HttpResponseMessage response = await httpClient.GetAsync(requestUri);
         // Any non-success status yields an empty list, just like a day with no prices.
         if (response.IsSuccessStatusCode is false) {

@@ -11,6 +11,7 @@ public static class DependencyInjection
         // QuoteProvider is first resolved.
         services.AddSingleton<ISignalRConnection, SignalRConnection>();
         services.AddSingleton<IQuoteProvider, QuoteProvider>();
+        services.AddSingleton<IStrategistNotifier, StrategistNotifier>();
         return services;
     }
 }

@@ -13,6 +13,8 @@ public static class DateTimeWrapper
 
     public static DateTime MinValue => new(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
+    public static DateTime MaxValue => DateTime.SpecifyKind(DateTime.MaxValue, DateTimeKind.Utc);
+
     public static void Set(DateTime setDateTime)
     {
         _dateTime = setDateTime;
@@ -31,7 +33,7 @@ public static class DateTimeWrapper
         return (now.AddDays(-5), now.AddDays(1));
     }
 
-    public static DateTime HandleDatetimeGte(DateTime? datetimeGte)
+    public static DateTime HandleDatetimeGte(this DateTime? datetimeGte)
     {
         // DateTime.MinValue counts as missing, just like null.
         if (!datetimeGte.HasValue || datetimeGte == DateTime.MinValue)
@@ -50,7 +52,7 @@ public static class DateTimeWrapper
         return datetimeGte.Value;
     }
 
-    public static DateTime HandleDatetimeLte(DateTime? datetimeLte)
+    public static DateTime HandleDatetimeLte(this DateTime? datetimeLte)
     {
         if (!datetimeLte.HasValue || datetimeLte == DateTime.MinValue)
         {

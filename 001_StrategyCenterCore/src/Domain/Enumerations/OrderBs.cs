@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel;
+using SeldeVia.SharedKernel;
 using System.Diagnostics.CodeAnalysis;
 
 namespace StrategyCenter.Core.Domain.Enumerations;

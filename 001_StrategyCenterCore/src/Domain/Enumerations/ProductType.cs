@@ -1,5 +1,5 @@
 using StrategyCenter.Core.Domain.Shared;
-using FuturesAI.SharedKernel;
+using SeldeVia.SharedKernel;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
 

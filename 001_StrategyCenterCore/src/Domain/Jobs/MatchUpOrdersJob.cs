@@ -7,7 +7,7 @@ using StrategyCenter.Core.Domain.Entities.Orders.Specifications;
 using StrategyCenter.Core.Domain.Enumerations;
 using StrategyCenter.Core.Domain.Services.Interfaces;
 using StrategyCenter.Core.Domain.Shared;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 
 namespace StrategyCenter.Core.Domain.Jobs;
 
@@ -79,8 +79,8 @@ public sealed class MatchUpOrdersJob : IInvocable
                 order.StrategyId,
                 order.Symbol,
                 order.Price,
-                actualQty: null,
-                targetQty: positionChangeQty,
+                targetPosition: null,
+                qty: positionChangeQty,
                 orderType: OrderType.Market);
 
             if (changeResult.Error.HasValue)
@@ -123,8 +123,8 @@ public sealed class MatchUpOrdersJob : IInvocable
                         order.StrategyId,
                         order.Symbol,
                         marketPrice,
-                        actualQty: null,
-                        targetQty: positionChangeQty,
+                        targetPosition: null,
+                        qty: positionChangeQty,
                         orderType: OrderType.Limit
                     );
 
@@ -165,7 +165,7 @@ public sealed class MatchUpOrdersJob : IInvocable
     /// </summary>
     private async Task<Result> ValidateTradingTime(OrderEntity order)
     {
-        Maybe<InstrumentEntity> instrumentMaybe = await _instrumentService.GetBySymbolAsync(order.Symbol, withMarketHours: true);
+        Maybe<InstrumentEntity> instrumentMaybe = await _instrumentService.GetBySymbolAsync(order.Symbol, useCache: true);
 
         if (instrumentMaybe.IsNull)
         {

@@ -1,5 +1,5 @@
-using FuturesAI.SharedKernel;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel;
+using SeldeVia.SharedKernel.Monads;
 using StrategyCenter.Core.Domain.Common;
 using StrategyCenter.Core.Domain.Enumerations;
 using System.Text.RegularExpressions;

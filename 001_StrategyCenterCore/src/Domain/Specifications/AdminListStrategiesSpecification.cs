@@ -1,11 +1,11 @@
-using FuturesAI.SharedKernel.Specifications;
-using FuturesAI.SharedKernel.Specifications.Builders;
+using SeldeVia.SharedKernel.Specifications;
+using SeldeVia.SharedKernel.Specifications.Builders;
 
 namespace StrategyCenter.Core.Domain.Specifications;
 
 public sealed class AdminListStrategiesSpecification : Specification<StrategyEntity>
 {
-    public AdminListStrategiesSpecification(UserAccount account, string strategyName, string tagName, string symbolRoot, string strategyIds)
+    public AdminListStrategiesSpecification(UserAccount account, string strategyName, string tagName, string symbolRoot, string strategyIds = null)
     {
         // A null account lists strategies of every owner.
         if (account != null)

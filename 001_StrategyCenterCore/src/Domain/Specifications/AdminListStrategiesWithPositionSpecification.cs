@@ -1,5 +1,5 @@
-using FuturesAI.SharedKernel.Specifications;
-using FuturesAI.SharedKernel.Specifications.Builders;
+using SeldeVia.SharedKernel.Specifications;
+using SeldeVia.SharedKernel.Specifications.Builders;
 
 namespace StrategyCenter.Core.Domain.Specifications;
 

@@ -1,5 +1,5 @@
 using StrategyCenter.Core.Domain.Shared;
-using FuturesAI.SharedKernel.Specifications;
+using SeldeVia.SharedKernel.Specifications;
 
 namespace StrategyCenter.Core.Domain.Specifications;
 

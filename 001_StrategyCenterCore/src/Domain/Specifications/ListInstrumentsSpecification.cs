@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Specifications;
+using SeldeVia.SharedKernel.Specifications;
 
 namespace StrategyCenter.Core.Domain.Specifications;
 

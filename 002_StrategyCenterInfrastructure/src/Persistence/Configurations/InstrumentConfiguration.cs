@@ -2,7 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using StrategyCenter.Core.Domain;
-using StrategyCenter.Core.Domain.Common.Extension;
+using StrategyCenter.Core.Domain.Common;
 
 namespace StrategyCenter.Infrastructure.Persistence.Configurations;
 

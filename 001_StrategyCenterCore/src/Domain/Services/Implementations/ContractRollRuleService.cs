@@ -213,7 +213,7 @@ public sealed class ContractRollRuleService : IContractRollRuleService
         // 執行舊合約轉倉
         var previousPositionChangeResult = await _positionChangeLogService
             .ProcessPositionChange(strategyId, previousContractSymbol, previousContractPrice,
-                0, cancellationToken: CancellationToken.None, orderType:OrderType.Roll);
+                0, null, cancellationToken: CancellationToken.None, orderType:OrderType.Roll);
         // Positions on the old contract are closed to zero first; the position held before the
         // close sets the size opened on the new contract.
         if (previousPositionChangeResult.Error.HasValue)
@@ -227,7 +227,7 @@ public sealed class ContractRollRuleService : IContractRollRuleService
         // 執行新合約轉倉
         var nextPositionChangeResult = await _positionChangeLogService
             .ProcessPositionChange(strategyId, nextContractSymbol, nextContractPrice,
-                newPosition:previousPosition.Value, cancellationToken: CancellationToken.None, orderType:OrderType.Roll);
+                targetPosition:previousPosition.Value, qty: null, cancellationToken: CancellationToken.None, orderType:OrderType.Roll);
         if (nextPositionChangeResult.Error.HasValue)
         {
             return nextPositionChangeResult.Error.Value.ToResult();

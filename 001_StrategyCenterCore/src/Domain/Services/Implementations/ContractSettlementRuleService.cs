@@ -87,7 +87,7 @@ public sealed class ContractSettlementRuleService : IContractSettlementRuleServi
                 if (!finalClosePrice.HasValue) continue;
                 
                 var result = await _positionChangeLogService.ProcessPositionChange(changeLog.StrategyId, changeLog.Symbol, finalClosePrice.Value,
-                    0, cancellationToken:CancellationToken.None, orderType:OrderType.Settlement);
+                    0, null, cancellationToken:CancellationToken.None, orderType:OrderType.Settlement);
                 if (result.Error.HasValue)
                 {
                     // The first failure stops the run, and positions already closed stay closed.
@@ -140,7 +140,7 @@ public sealed class ContractSettlementRuleService : IContractSettlementRuleServi
                 var finalClosePrice = CalculateFuturesSettlementPrice(rule, changeLog, strategy.EnableContractRoll);
                 
                 var result = await _positionChangeLogService.ProcessPositionChange(changeLog.StrategyId, contractSymbol, finalClosePrice,
-                    0, cancellationToken:CancellationToken.None, orderType:OrderType.Settlement);
+                    0, null, cancellationToken:CancellationToken.None, orderType:OrderType.Settlement);
                 if (result.Error.HasValue)
                 {
                     return result.Error.Value.ToResult();

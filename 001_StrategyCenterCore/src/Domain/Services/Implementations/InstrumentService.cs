@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Abstractions;
 using StrategyCenter.Core.Domain.Enumerations;

@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel;
+using SeldeVia.SharedKernel;
 using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Domain.Common;
 using StrategyCenter.Core.Domain.Services.Interfaces;

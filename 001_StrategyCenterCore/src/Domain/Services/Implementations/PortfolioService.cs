@@ -100,7 +100,7 @@ public sealed class PortfolioService : IPortfolioService
 
         IEnumerable<TransactionEntity> transactions = await _transactionService.ListAsync(strategyId, symbols, queryBeginDate, datetimeLte, true, true, cancellationToken);
 
-        var instruments = await _instrumentService.GetBySymbolsAsync(symbols, withExchange: true, cancellationToken);
+        var instruments = await _instrumentService.GetBySymbolsAsync(symbols, useCache: true, cancellationToken);
 
         // With no transactions there is nothing to value, so no quotes are fetched.
         if (!transactions.Any())
@@ -175,7 +175,7 @@ public sealed class PortfolioService : IPortfolioService
 
     private async Task<IEnumerable<PortfolioEntity>> GetDailyRealizedPnlAsync(StrategyId strategyId, DateTime datetimeGte, DateTime datetimeLte, CancellationToken cancellationToken = default)
     {
-        var trades = await this._transactionService.GetTradesAsync(strategyId, datetimeGte, datetimeLte, closed: true, active: false, cancellationToken);
+        var trades = await this._transactionService.GetTradesAsync(strategyId, datetimeGte, datetimeLte, includeSimulated: true, includeCumulativePnl: false, cancellationToken);
 
         // Realized profit is assigned to the calendar date the position closed, with the time part
         // dropped.

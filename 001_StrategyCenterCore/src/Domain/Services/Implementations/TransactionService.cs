@@ -334,20 +334,14 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
         [AllowAnonymous]
         public async Task ArchiveTransactionsAsync(StrategyId strategyId, Symbol symbol, TransactionId transactionId, CancellationToken cancellationToken = default)
         {
-            var firstArchivedTransaction = await _unitOfWork.TransactionRepository.GetQueryable()
-                .Where(t => t.StrategyId == strategyId && t.Datetime >= DateTimeWrapper.MinValue)
-                .OrderBy(t => t.Datetime)
-                .FirstOrDefaultAsync(cancellationToken);
-
             var lastArchivedTransaction = await _unitOfWork.TransactionRepository.GetQueryable()
                 .Where(t => t.StrategyId == strategyId && t.Datetime <= DateTimeWrapper.MaxValue)
-                .OrderByDescending(t => t.Datetime)
+                .OrderByDescending(t => t.ArchivedGroupId)
                 .FirstOrDefaultAsync(cancellationToken);
 
-            // New group numbers continue from the ArchivedGroupId of the strategy's earliest
-            // transaction. When the strategy has none, numbering starts at 1.
-            var groupId = firstArchivedTransaction?.ArchivedGroupId ?? 1;
-            var maxGroupId = lastArchivedTransaction?.ArchivedGroupId ?? int.MaxValue;
+            // New group numbers continue after the strategy's highest ArchivedGroupId. When the
+            // strategy has no archived transaction, numbering starts at 1.
+            var groupId = Math.Max(lastArchivedTransaction?.ArchivedGroupId ?? 0, 0) + 1;
 
             var tuples = await _unitOfWork.TransactionRepository.GetQueryable()
                 .Where(t => t.StrategyId == strategyId && t.ArchivedGroupId == -1 && t.Symbol == symbol && t.Id <= transactionId && t.Simulated == false)
@@ -355,14 +349,13 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
                 {
                     t.Id,
                     t.Qty,
-                    t.Bs,
-                    t.PositionAfterTransaction
+                    t.Bs
                 })
                 .OrderBy(t => t.Id)
                 .ToListAsync(cancellationToken);
 
-            var groupMap = new Dictionary<int, int>();
-            var processedTransactions = new List<int>();
+            var groupMap = new Dictionary<int, (int Position, List<TransactionId> Ids)>();
+            var processedTransactions = new List<TransactionId>();
             var position = Position.From(0);
             var positionSign = 0;
 
@@ -371,7 +364,8 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
                 // The stored value is |position| times the sign of the last transaction, which is
                 // 0 for a group that closed flat. groupId is post-incremented, so each group gets
                 // a distinct key.
-                groupMap[groupId++] = position.Value * positionSign;
+                groupMap[groupId++] = (position.Value * positionSign, processedTransactions);
+                processedTransactions = new List<TransactionId>();
                 position = Position.From(0);
             }
 
@@ -379,23 +373,22 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
             {
                 positionSign = t.Bs.PositionSign;
                 // The sign comes from the side, so Qty is expected to be unsigned.
-                position += Position.From(t.Qty * positionSign);
+                position = Position.From(position.Value + t.Qty * positionSign);
                 processedTransactions.Add(t.Id);
-                if (position == 0)
+                if (position.Value == 0)
                 {
                     ArchiveTransactions();
                 }
             }
-            if (position != 0)
+            if (position.Value != 0)
             {
                 ArchiveTransactions();
             }
 
             foreach (var g in groupMap)
             {
-                // The full processed Id list goes with every group; the per-group split depends on
-                // the repository.
-                await _unitOfWork.TransactionRepository.ArchiveAsync(strategyId, symbol, g.Value, g.Key, processedTransactions, cancellationToken);
+                // Each group carries its own transaction ids; a group left open is not archived.
+                await _unitOfWork.TransactionRepository.ArchiveAsync(strategyId, symbol, g.Value.Position, g.Key, g.Value.Ids, cancellationToken);
             }
         }
 

@@ -1,8 +1,9 @@
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 
 namespace StrategyCenter.Core.UseCases.ContractSettlementRules.List;
 
 using StrategyCenter.Core.Domain.Common;
+using StrategyCenter.Core.UseCases.Common;
 
 public sealed record ListContractSettlementRulesQuery(
     string? SymbolRoot,

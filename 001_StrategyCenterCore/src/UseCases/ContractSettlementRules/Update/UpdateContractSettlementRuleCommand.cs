@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 
 namespace StrategyCenter.Core.UseCases.ContractSettlementRules.Update;
 

@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 using StrategyCenter.Core.Domain;
 
 namespace StrategyCenter.Core.UseCases.Instruments.CreateMarketHours;

@@ -1,5 +1,5 @@
 using System.Threading;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Abstractions;
 using StrategyCenter.Core.Domain;

@@ -1,8 +1,5 @@
 using SeldeVia.SharedKernel.Monads;
 using MediatR;
-using StrategyCenter.Core.Exceptions;
-using StrategyCenter.Core.Interfaces.Configurations;
-using StrategyCenter.Core.UseCases.InternalOrders.ExecuteStrategyOrders;
 
 namespace StrategyCenter.Core.UseCases.InternalOrders.RestoreBetamatrix;
 

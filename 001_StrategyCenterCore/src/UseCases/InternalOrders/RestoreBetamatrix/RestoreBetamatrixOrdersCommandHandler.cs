@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Authorization;
 using MediatR;
 using System.Text.Json;
 using System.Net.Http.Headers;
-using StrategyCenter.Core.Common;
 using SeldeVia.SharedKernel;
 using SeldeVia.SharedKernel.Monads;
 using StrategyCenter.Core.Abstractions;
@@ -76,7 +75,7 @@ internal sealed class RestoreBetamatrixOrdersCommandHandler(
   }
 
   HttpClient httpClient = new();
-  string apiUrl = $"https://orders.example/RestfulApi/index.php/StrategyDetail/{command.BetamatrixStrategyId}";
+  string apiUrl = $"{ConfigurationHelper.Config["BetamatrixApi"]}/RestfulApi/index.php/StrategyDetail/{command.BetamatrixStrategyId}";
   HttpResponseMessage respon = await httpClient.GetAsync(apiUrl, cancellationToken);
   if (!respon.IsSuccessStatusCode)
   {

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Abstractions;
 using StrategyCenter.Core.Domain;
 using StrategyCenter.Core.Domain.Enumerations;
-using StrategyCenter.Core.Domain.InternalOrderDesc;
 using StrategyCenter.Core.Domain.Services;
 using StrategyCenter.Core.Domain.Services.Interfaces;
 using StrategyCenter.Core.Domain.Shared;

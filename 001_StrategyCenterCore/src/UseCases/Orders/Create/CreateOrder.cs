@@ -131,8 +131,8 @@ internal sealed class CreateOrderCommandHandler : ICommandHandler<CreateOrderCom
           return order;
       }
 
-      // The instrument is only read, so it is loaded without change tracking.
-      var instrumentMaybe = await _instrumentService.GetBySymbolAsync(order.Symbol, ensureNoTracking: true, cancellationToken);
+      // The instrument is only read, so the cached copy serves.
+      var instrumentMaybe = await _instrumentService.GetBySymbolAsync(order.Symbol, useCache: true, cancellationToken);
       if (instrumentMaybe.IsNull)
       {
           order.SetOrderStatus(OrderStatus.UnknownSymbol);

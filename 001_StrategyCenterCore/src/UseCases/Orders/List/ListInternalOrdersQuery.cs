@@ -2,7 +2,6 @@ using StrategyCenter.Core.Abstractions;
 using StrategyCenter.Core.Domain;
 using StrategyCenter.Core.Domain.Shared;
 using StrategyCenter.Core.UseCases.Common;
-using SeldeVia.SharedKernel.Extensions;
 using SeldeVia.SharedKernel.Monads;
 using Microsoft.EntityFrameworkCore;
 using System.Linq.Dynamic.Core;

@@ -11,8 +11,8 @@ using StrategyCenter.Core.Domain.Entities.PerformanceOverviews.Specifications;
 using StrategyCenter.Core.Domain.Services.Interfaces;
 using StrategyCenter.Core.Domain.Shared;
 using StrategyCenter.Core.UseCases.Common;
-using FuturesAI.SharedKernel;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel;
+using SeldeVia.SharedKernel.Monads;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
 

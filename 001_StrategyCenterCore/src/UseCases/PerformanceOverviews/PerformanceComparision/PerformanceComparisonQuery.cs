@@ -62,11 +62,11 @@ internal sealed class PerformanceComparisonQueryHandler
                 .ToResult<PerformanceComparison>();
         }
 
-        // Both overview lookups pass updateCache: true.
+        // Both overview lookups include the strategy.
         var simulatedSpec = new GetPerformanceOverviewSpecification(
             strategyId,
             OverviewPeriod.Simulated,
-            updateCache: true);
+            includeRelationships: true);
 
         var maybeSimulatedOverview = await _unitOfWork.PerformanceOverviewRepository
             .FirstOrDefaultAsync(simulatedSpec, cancellationToken);
@@ -81,7 +81,7 @@ internal sealed class PerformanceComparisonQueryHandler
         var onlineSpec = new GetPerformanceOverviewSpecification(
             strategyId,
             OverviewPeriod.Online,
-            updateCache: true);
+            includeRelationships: true);
 
         var maybeOnlineOverview = await _unitOfWork.PerformanceOverviewRepository
             .FirstOrDefaultAsync(onlineSpec, cancellationToken);

@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Abstractions;
@@ -28,7 +28,7 @@ public sealed class ListStrategiesPortfolioQueryHandler(IUnitOfWork _unitOfWork,
         CancellationToken cancellationToken)
     {
         // Construct and validate domain entities
-        UserAccount account = UserAccount.From(query.Account);
+        var account = UserAccount.From(query.Account);
         if (account.HasError)
             return account.Errors.First().ToResult<List<PortfolioEntity>>();
         var datetimeGte = DateTimeWrapper.HandleDatetimeGte(query.DatetimeGte);

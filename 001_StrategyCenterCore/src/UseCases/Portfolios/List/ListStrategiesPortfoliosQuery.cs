@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 
 using StrategyCenter.Core.Domain;
 using StrategyCenter.Core.UseCases.Common;

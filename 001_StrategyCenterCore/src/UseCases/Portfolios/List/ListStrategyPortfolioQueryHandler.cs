@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
@@ -31,7 +31,7 @@ internal sealed class ListStrategyPortfolioQueryHandler(
     {
         // Construct and validate domain entities
         StrategyId strategyId = StrategyId.From(query.StrategyId);
-        UserAccount account = UserAccount.From(query.Account);
+        var account = UserAccount.From(query.Account);
         if (account.HasError)
             return account.Errors.First().ToResult<List<PortfolioEntity>>();
         var datetimeGte = DateTimeWrapper.HandleDatetimeGte(query.DatetimeGte);
@@ -40,7 +40,7 @@ internal sealed class ListStrategyPortfolioQueryHandler(
         // Verify whether account has read permission, before fetching strategy
         var hasReadPermission = query.HasReadPermission;
         var strategyCheckResult = await _strategyService
-            .VerifyPermissionAndGetAsync(strategyId, account, hasReadPermission, cancellationToken);
+            .VerifyPermissionAndGetAsync(strategyId, account.Value, hasReadPermission, cancellationToken);
 
         // if has no read permission, return not found strategy error
         if (strategyCheckResult.IsNull)

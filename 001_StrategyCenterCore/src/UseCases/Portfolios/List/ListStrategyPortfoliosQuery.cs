@@ -1,3 +1,6 @@
+using StrategyCenter.Core.Domain;
+using StrategyCenter.Core.UseCases.Common;
+
 namespace StrategyCenter.Core.UseCases.Portfolios.List;
 
 /// <summary>

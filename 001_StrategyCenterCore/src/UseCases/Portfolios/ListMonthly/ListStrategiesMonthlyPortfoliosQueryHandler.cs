@@ -1,6 +1,11 @@
 using StrategyCenter.Core.Domain.Entities.Portfolios;
 using StrategyCenter.Core.Domain.Entities.Portfolios.Specifications;
-using StrategyCenter.Core.Domain.ValueObjects;
+using Microsoft.AspNetCore.Authorization;
+using StrategyCenter.Core.Abstractions;
+using StrategyCenter.Core.Domain;
+using StrategyCenter.Core.Domain.Common;
+using StrategyCenter.Core.Domain.Services.Interfaces;
+using StrategyCenter.Core.UseCases.Common;
 
 namespace StrategyCenter.Core.UseCases.Portfolios.ListMonthly;
 

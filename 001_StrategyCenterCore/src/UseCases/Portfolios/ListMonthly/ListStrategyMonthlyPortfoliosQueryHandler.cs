@@ -1,16 +1,13 @@
 using StrategyCenter.Core.Domain.Entities.Portfolios;
 using StrategyCenter.Core.Domain.Entities.Portfolios.Specifications;
-using StrategyCenter.Core.Domain.ValueObjects;
+using Microsoft.AspNetCore.Authorization;
+using StrategyCenter.Core.Abstractions;
+using StrategyCenter.Core.Domain;
+using StrategyCenter.Core.Domain.Common;
+using StrategyCenter.Core.Domain.Services.Interfaces;
+using StrategyCenter.Core.UseCases.Common;
 
 namespace StrategyCenter.Core.UseCases.Portfolios.ListMonthly;
-
-public sealed record ListStrategyMonthlyPortfoliosQuery(
-    string Account,
-    int StrategyId,
-    DateTime? DatetimeGte,
-    DateTime? DatetimeLte,
-    bool HasReadPermission
-) : IQuery<Result<List<MonthlyPortfolio>>>;
 
 /// <summary>
 /// Single-strategy version of the monthly sum; unlike the multi-strategy handler it fails when the

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 using StrategyCenter.Core.Domain;
 using StrategyCenter.Core.Abstractions;
 using StrategyCenter.Core.Domain.Services.Interfaces;

@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 using MediatR;
 using StrategyCenter.Core.Domain;
 

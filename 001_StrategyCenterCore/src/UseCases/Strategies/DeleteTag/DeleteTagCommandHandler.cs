@@ -1,5 +1,5 @@
-using FuturesAI.SharedKernel.Monads;
-using FuturesAI.SharedKernel.Specifications;
+using SeldeVia.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Specifications;
 using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Abstractions;
 using StrategyCenter.Core.Domain;

@@ -1,9 +1,8 @@
 using System.Security.Claims;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Domain;
 using StrategyCenter.Core.Domain.Shared;
-using StrategyCenter.Core.Extensions.Shared;
 using StrategyCenter.Core.UseCases.Common;
 
 namespace StrategyCenter.Core.UseCases.Strategies.GetStatement;

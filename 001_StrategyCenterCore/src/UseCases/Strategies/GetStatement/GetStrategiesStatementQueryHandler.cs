@@ -1,11 +1,10 @@
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Domain;
 using StrategyCenter.Core.Domain.Common;
 using StrategyCenter.Core.Domain.Services.Interfaces;
 using StrategyCenter.Core.Domain.Shared;
-using StrategyCenter.Core.Extensions;
 using StrategyCenter.Core.UseCases.Common;
 
 namespace StrategyCenter.Core.UseCases.Strategies.GetStatement;

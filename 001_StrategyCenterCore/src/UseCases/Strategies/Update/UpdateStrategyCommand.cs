@@ -1,11 +1,6 @@
 using SeldeVia.SharedKernel.Monads;
-using SeldeVia.SharedKernel.QueryRequest;
 using Microsoft.EntityFrameworkCore;
 using StrategyCenter.Core.Domain;
-using StrategyCenter.Core.DomainException;
-using StrategyCenter.Core.Helpers;
-using StrategyCenter.Core.UseCases.Strategies.Mapping;
-using StrategyCenter.UseCases;
 
 namespace StrategyCenter.Core.UseCases.Strategies.Update;
 

@@ -60,7 +60,7 @@ internal sealed class ExportTransactionsQueryHandler(
                 symbols,
                 DateTimeWrapper.HandleDatetimeGte(query.DatetimeGte ?? DateTimeWrapper.MinValue),
                 DateTimeWrapper.HandleDatetimeLte(query.DatetimeLte),
-                isGlobalRequest: true,
+                includeArchived: true,
                 isIncludedSimulated,
                 cancellationToken);
 

@@ -1,6 +1,6 @@
 using MediatR;
 using StrategyCenter.Core.Domain;
-using FuturesAI.SharedKernel.Monads;
+using SeldeVia.SharedKernel.Monads;
 
 namespace StrategyCenter.Core.UseCases.Transactions.Import;
 

@@ -1,4 +1,4 @@
-using FuturesAI.SharedKernel.Specifications;
+using SeldeVia.SharedKernel.Specifications;
 namespace StrategyCenter.Core.Domain.Entities.PerformanceOverviews.Specifications;
 
 public sealed class ListPerformanceOverviewsSpecification : Specification<PerformanceOverviewEntity>

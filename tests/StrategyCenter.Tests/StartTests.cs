@@ -1,0 +1,28 @@
+using System.Net;
+
+namespace StrategyCenter.Tests;
+
+/// <summary>The start: seeding, the HTTP surface and its token check.</summary>
+[Collection(nameof(ProgramCollection))]
+public sealed class StartTests(ProgramFixture program)
+{
+    [Fact]
+    public async Task Login_gives_a_token_that_lists_the_seeded_instruments()
+    {
+        var instruments = await program.Ok("ListInstrumentsQuery", new { });
+        Assert.Equal(47, instruments.AsArray().Count);
+
+        var (status, json) = await program.Send("LoginUserCommand", new { account = "test001", password = "wrong" }, bearer: "");
+        Assert.Equal(HttpStatusCode.BadRequest, status);
+        Assert.Equal("密碼錯誤", json!["message"]!.GetValue<string>());
+    }
+
+    [Fact]
+    public async Task Requests_need_a_valid_or_configured_token_and_a_known_name()
+    {
+        Assert.Equal(HttpStatusCode.Unauthorized, (await program.Send("ListInstrumentsQuery", new { }, bearer: "")).Status);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await program.Send("ListInstrumentsQuery", new { }, bearer: "forged")).Status);
+        Assert.Equal(HttpStatusCode.OK, (await program.Send("ListInstrumentsQuery", new { }, bearer: "local-admin-token")).Status);
+        Assert.Equal(HttpStatusCode.NotFound, (await program.Send("NoSuchQuery", new { })).Status);
+    }
+}
