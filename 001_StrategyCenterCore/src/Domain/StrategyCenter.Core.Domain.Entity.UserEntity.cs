@@ -25,7 +25,7 @@ public sealed class UserEntity : Entity<UserAccount>
     public bool EnableLogin { get; private set; }
     public bool EnableUpload { get; private set; }
 
-    public IReadOnlyList<StrategyEntity> Strategies { get; init; } = [];
+    public IReadOnlyList<StrategyEntity> Strategies { get; init; } = new List<StrategyEntity>();
 
     /// <summary>
     /// The password is hashed before the user exists. A weak or already-hashed password returns

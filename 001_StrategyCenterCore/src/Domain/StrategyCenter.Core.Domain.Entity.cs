@@ -78,23 +78,23 @@ public sealed class StrategyEntity : Entity<StrategyId>
     public InstrumentEntity Instrument { get; init; } = null!;
 
     [JsonIgnore]
-    public IReadOnlyList<InternalOrderEntity> InternalOrders { get; init; } = [];
+    public IReadOnlyList<InternalOrderEntity> InternalOrders { get; init; } = new List<InternalOrderEntity>();
 
     [JsonIgnore]
-    public IReadOnlyList<OrderEntity> Orders { get; init; } = [];
+    public IReadOnlyList<OrderEntity> Orders { get; init; } = new List<OrderEntity>();
 
-    public IReadOnlyList<PositionChangeLogEntity> PositionChangeLogs { get; init; } = [];
-
-    [JsonIgnore]
-    public IReadOnlyList<TransactionEntity> Transactions { get; private set; } = [];
+    public IReadOnlyList<PositionChangeLogEntity> PositionChangeLogs { get; init; } = new List<PositionChangeLogEntity>();
 
     [JsonIgnore]
-    public IReadOnlyList<PerformanceOverviewEntity> PerformanceOverviews { get; init; } = [];
+    public IReadOnlyList<TransactionEntity> Transactions { get; private set; } = new List<TransactionEntity>();
 
     [JsonIgnore]
-    public IReadOnlyList<PortfolioEntity> Portfolios { get; init; } = [];
+    public IReadOnlyList<PerformanceOverviewEntity> PerformanceOverviews { get; init; } = new List<PerformanceOverviewEntity>();
 
-    public IReadOnlyList<StrategyTagEntity> StrategyTags { get; private set; } = [];
+    [JsonIgnore]
+    public IReadOnlyList<PortfolioEntity> Portfolios { get; init; } = new List<PortfolioEntity>();
+
+    public IReadOnlyList<StrategyTagEntity> StrategyTags { get; private set; } = new List<StrategyTagEntity>();
 
     /// <summary>
     /// The signal is keyed by the same StrategyId as this strategy, so there is at most one signal

@@ -109,7 +109,11 @@ public class BaseRepository<TEntity>(SqlDbContext context) : IRepository<TEntity
 
     #region Tracked writes (saved by the unit of work)
 
-    public void Attach(TEntity entity) => Set.Attach(entity);
+    /// <summary>
+    /// Tracks the entity alone as unchanged, not the graph it references: an entity handed over from
+    /// another scope (a domain event's) may reference instances this context already tracks.
+    /// </summary>
+    public void Attach(TEntity entity) => _context.Entry(entity).State = EntityState.Unchanged;
 
     public void Detach(TEntity entity) => _context.Entry(entity).State = EntityState.Detached;
 

@@ -20,7 +20,8 @@ internal sealed class StrategyConfiguration : IEntityTypeConfiguration<StrategyE
 
         builder.Property(s => s.Id)
             .ValueGeneratedOnAdd()
-            .HasConversion(id => id.Value, id => StrategyId.From(id));
+            .HasConversion(id => id.Value, id => StrategyId.From(id))
+            .HasSentinel(StrategyId.Null);
 
         builder.Property(s => s.Name).HasColumnName("name").HasMaxLength(200).IsRequired();
 

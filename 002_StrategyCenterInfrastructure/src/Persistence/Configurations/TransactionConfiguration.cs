@@ -23,6 +23,7 @@ internal sealed class TransactionConfiguration : IEntityTypeConfiguration<Transa
                .HasColumnName("id")
                .ValueGeneratedOnAdd()
                .HasConversion(id => id.Value, id => TransactionId.From(id))
+               .HasSentinel(TransactionId.Null)
                .IsRequired();
 
         builder.Property(t => t.StrategyId)
