@@ -94,6 +94,44 @@ public sealed class ProgramFixture : IAsyncLifetime
         return json!;
     }
 
+    /// <summary>
+    /// Runs the action against a second start of the program with settings changed (e.g. another
+    /// Organization), then puts the shared settings back as the fixture's own start read them.
+    /// </summary>
+    public async Task With(IDictionary<string, string?> settings, Func<WebApplicationFactory<Program>, Task> action)
+    {
+        var other = Start(settings);
+        try
+        {
+            _ = other.Services;
+            await action(other);
+        }
+        finally
+        {
+            await other.DisposeAsync();
+            StrategyCenter.Core.Domain.Common.ConfigurationHelper.Initialize(Factory.Services.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>());
+        }
+    }
+
+    /// <summary>
+    /// Makes TX tradable at any hour with current contract month 202612 (market hours "AlwaysOpen",
+    /// which has no sessions), then creates a strategy of test001 on TX and waits for its ten
+    /// performance overview rows. Returns the new strategy's id.
+    /// </summary>
+    public async Task<int> NewStrategy(string name, int maxPosition = 5, string symbolRoot = "TX", string account = "test001")
+    {
+        if ((await Send("CreateMarketHoursCommand", new { name = "AlwaysOpen", timezone = "Taipei Standard Time", tradingSessions = Array.Empty<object>() })).Status == HttpStatusCode.OK)
+            await Ok("UpdateInstrumentCommand", new { symbolRoot = "TX", marketHoursName = "AlwaysOpen", enableTrading = true, enableDisplay = true, currentContractMonth = "202612" });
+        var strategy = await Ok("CreateStrategyCommand", new { account, name, displayName = name, symbolRoot, description = "test", barInterval = 1, barType = "Minutes", maxPosition, maxOrderMultiplier = 3 });
+        var id = strategy["id"]!.GetValue<int>();
+        await Eventually(async () => (await Send("PerformanceComparisonQuery", new { account, strategyId = id, hasReadPermission = true })).Status == HttpStatusCode.OK);
+        return id;
+    }
+
+    /// <summary>Gives the stand-in a price for the symbol (bars and quotes are made from it).</summary>
+    public async Task SetPrice(string symbol, decimal close, decimal bid, decimal ask, decimal? high = null, decimal? low = null) =>
+        (await Stub.PostAsJsonAsync("/data/prices", new Dictionary<string, object> { [symbol] = new { close, bid, ask, high = high ?? close, low = low ?? close } })).EnsureSuccessStatusCode();
+
     /// <summary>Runs a scheduled job the way the scheduler does: resolved from the program's services in a scope.</summary>
     public async Task Run<TJob>(WebApplicationFactory<Program>? factory = null) where TJob : Coravel.Invocable.IInvocable
     {

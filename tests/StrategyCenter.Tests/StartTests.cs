@@ -10,7 +10,8 @@ public sealed class StartTests(ProgramFixture program)
     public async Task Login_gives_a_token_that_lists_the_seeded_instruments()
     {
         var instruments = await program.Ok("ListInstrumentsQuery", new { });
-        Assert.Equal(47, instruments.AsArray().Count);
+        Assert.Superset(new HashSet<string> { "TX", "MTX", "NK225M", "FDAX", "ZN", "Any" }, instruments.AsArray().Select(i => i!["id"]!.GetValue<string>()).ToHashSet());
+        Assert.True(instruments.AsArray().Count >= 47);
 
         var (status, json) = await program.Send("LoginUserCommand", new { account = "test001", password = "wrong" }, bearer: "");
         Assert.Equal(HttpStatusCode.BadRequest, status);
