@@ -36,9 +36,6 @@ public abstract class Enumeration<TEnum, TKey>
 
     public static IReadOnlyCollection<TEnum> GetAll() => Members.Value;
 
-    public static Maybe<TEnum> FromValue(TKey value) =>
-        Maybe<TEnum>.With(Members.Value.FirstOrDefault(member => EqualityComparer<TKey>.Default.Equals(member.Value, value)));
-
     public override bool Equals(object? obj) =>
         obj is Enumeration<TEnum, TKey> other && other.GetType() == GetType() && EqualityComparer<TKey>.Default.Equals(Value, other.Value);
 

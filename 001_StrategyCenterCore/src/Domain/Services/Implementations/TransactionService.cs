@@ -218,7 +218,7 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
                         ) AS diff
                         FROM public.transaction
                         WHERE ""archivedGroupId"" = -1
-                            AND (@""strategyId"" IS NULL OR ""strategyId"" = @strategyId)
+                            AND (@strategyId IS NULL OR ""strategyId"" = @strategyId)
                         GROUP BY symbol, ""strategyId""
                     )
 
