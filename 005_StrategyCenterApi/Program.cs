@@ -2,6 +2,7 @@ using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
 using Coravel;
 using Coravel.Invocable;
 using MediatR;
@@ -98,6 +99,11 @@ app.Run();
 static JsonSerializerOptions Configure(JsonSerializerOptions options)
 {
     options.ReferenceHandler = ReferenceHandler.IgnoreCycles;
+    // A user's password hash never leaves the program.
+    options.TypeInfoResolver = new DefaultJsonTypeInfoResolver
+    {
+        Modifiers = { info => info.Properties.Where(p => p.PropertyType == typeof(UserPassword)).ToList().ForEach(p => info.Properties.Remove(p)) }
+    };
     options.Converters.Add(new JsonStringEnumConverter());
     options.Converters.Add(new DomainValueJsonConverter());
     return options;

@@ -29,6 +29,7 @@ public sealed class UserTests(ProgramFixture program)
         await program.Ok("UpdateUserCommand", new { account = "strategist-a", name = "Renamed", enableUpload = false, readableStrategies = new[] { 7 } });
         var updated = await program.Ok("GetUserQuery", new { account = "strategist-a" });
         Assert.Equal(("Renamed", false, 7), (updated["name"]!.GetValue<string>(), updated["enableUpload"]!.GetValue<bool>(), updated["readableStrategies"]![0]!.GetValue<int>()));
+        Assert.Null(updated["password"]);
 
         Assert.Equal("密碼強度須滿足規則", await Answer.Error(program, "UpdatePasswordCommand", new { account = "strategist-a", newPassword = "abc" }));
         await program.Ok("UpdatePasswordCommand", new { account = "strategist-a", newPassword = "second2" });
