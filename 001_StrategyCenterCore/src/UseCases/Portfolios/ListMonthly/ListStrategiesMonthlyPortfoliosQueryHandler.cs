@@ -108,14 +108,14 @@ internal sealed class ListStrategiesMonthlyPortfoliosQueryHandler(
     private static (DateTime, DateTime) HandleDatetime(DateTime? gte, DateTime? lte)
     {
         var startDatetime = gte ?? DateTimeWrapper.Now.AddMonths(-12);
-        startDatetime = new DateTime(startDatetime.Year, startDatetime.Month, 1);
+        startDatetime = new DateTime(startDatetime.Year, startDatetime.Month, 1, 0, 0, 0, DateTimeKind.Utc);
 
         var endDatetime = lte ?? DateTimeWrapper.Now;
 
         var lastDayOfMonth = new DateTime(
             endDatetime.Year,
             endDatetime.Month,
-            DateTime.DaysInMonth(endDatetime.Year, endDatetime.Month)
+            DateTime.DaysInMonth(endDatetime.Year, endDatetime.Month), 0, 0, 0, DateTimeKind.Utc
         );
 
         // Records after 23:59:59 on the last day, such as 23:59:59.5, fall outside this bound.

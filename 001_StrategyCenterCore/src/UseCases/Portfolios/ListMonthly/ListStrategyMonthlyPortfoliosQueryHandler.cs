@@ -50,14 +50,14 @@ internal sealed class ListStrategyMonthlyPortfoliosQueryHandler(
         // Same whole-month widening as the multi-strategy handler; the two copies must stay in
         // step.
         var startDatetime = query.DatetimeGte ?? DateTimeWrapper.Now.AddMonths(-12);
-        startDatetime = new DateTime(startDatetime.Year, startDatetime.Month, 1);
+        startDatetime = new DateTime(startDatetime.Year, startDatetime.Month, 1, 0, 0, 0, DateTimeKind.Utc);
 
         var endDatetime = query.DatetimeLte ?? DateTimeWrapper.Now;
 
         var lastDayOfMonth = new DateTime(
             endDatetime.Year,
             endDatetime.Month,
-            DateTime.DaysInMonth(endDatetime.Year, endDatetime.Month)
+            DateTime.DaysInMonth(endDatetime.Year, endDatetime.Month), 0, 0, 0, DateTimeKind.Utc
         );
         endDatetime = lastDayOfMonth.Date.AddHours(23).AddMinutes(59).AddSeconds(59); // 將時間設為 23:59:59
 
