@@ -66,7 +66,7 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
     }
 
     [Fact]
-    public async Task Import_writes_transactions_round_trips_open_position_portfolio_and_overview_but_not_on_a_traded_strategy()
+    public async Task Import_writes_orders_transactions_round_trips_open_position_portfolio_and_overview_once()
     {
         var id = await program.NewStrategy(Unique("import"));
         Assert.True((await Import(id, Now.AddHours(-3),
@@ -87,11 +87,11 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
         Assert.Equal(1, comparison["simulatedTradeStatistic"]!["numOfTrades"]!.GetValue<int>());
         Assert.Equal(1, comparison["onlineTradeStatistic"]!["numOfTrades"]!.GetValue<int>());
 
-        var traded = await program.NewStrategy(Unique("traded"));
-        await program.Ok("CreatePositionChangeLogCommand", new { account = "test001", strategyId = traded, symbol = Symbol, targetPosition = 1, price = 20000m, orderType = "Limit" });
-        Assert.StartsWith($"策略ID:「{traded}」已有交易紀錄", await Error("ImportTransactionsCommand", new
+        var orders = await program.Ok("ListInternalOrdersQuery", new { account = "test001", strategyId = id, symbol = Symbol, datetimeGte = Now.AddDays(-1), hasReadPermission = true });
+        Assert.Equal(5, orders["totalCount"]!.GetValue<int>());
+        Assert.StartsWith($"策略ID:「{id}」已有交易紀錄", await Error("ImportTransactionsCommand", new
         {
-            account = "test001", strategyId = traded, onlineDatetime = Now, hasWritePermission = true,
+            account = "test001", strategyId = id, onlineDatetime = Now, hasWritePermission = true,
             internalOrders = new[] { new { symbol = Symbol, price = 20000m, qty = 1, datetime = Now.AddHours(-1) } },
         }));
     }

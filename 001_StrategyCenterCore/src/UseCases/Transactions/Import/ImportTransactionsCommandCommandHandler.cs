@@ -55,6 +55,10 @@ internal sealed class ImportTransactionsCommandCommandHandler(
                 .ToResult<bool>();
         }
 
+        // The orders are stored before transactions are derived from them, as a restore does, so a
+        // later import finds them and is refused.
+        await _unitOfWork.InternalOrderRepository.BulkInsert(command.InternalOrders);
+
         // Fills are grouped per symbol and sorted by creation time, because the running net
         // position only makes sense in time order within one instrument.
         var grouped = command.InternalOrders
