@@ -10,7 +10,7 @@ public sealed class ContractMonth : SingleValueObject<string>
     /// <summary>
     /// Accepts six digits, optionally followed by a W suffix, for example "202406" or "202406W2".
     /// </summary>
-    private static readonly Regex ValidContractMonthRgx = new(@"^\d{6}(W[1,2,4,5])?$", RegexOptions.None, TimeSpan.FromMilliseconds(100));
+    private static readonly Regex ValidContractMonthRgx = new(@"^\d{6}(W[1245])?$", RegexOptions.None, TimeSpan.FromMilliseconds(100));
 
     private ContractMonth(string value) : base(value) { }
     public static ErrorOr<ContractMonth> From(string value)
