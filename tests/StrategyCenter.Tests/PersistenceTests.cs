@@ -1,5 +1,3 @@
-using System.Security.Cryptography;
-using System.Text;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -31,7 +29,7 @@ public sealed class PersistenceTests(ProgramFixture program)
         // The context as AddPersistence registers it, with the settings pointed at the empty database.
         var shared = program.Factory.Services.GetRequiredService<IConfiguration>();
         ConfigurationHelper.Initialize(new ConfigurationBuilder().AddConfiguration(shared)
-            .AddInMemoryCollection(new Dictionary<string, string?> { ["PersistenceOptions:PostgreSqlOptions:ConnectionString"] = Encrypt(ProgramFixture.ConnectionString(database)) })
+            .AddInMemoryCollection(new Dictionary<string, string?> { ["PersistenceOptions:PostgreSqlOptions:ConnectionString"] = ProgramFixture.EncryptConnectionString(database) })
             .Build());
         var services = new ServiceCollection().AddLogging();
         try { services.AddPersistence().AddDomainEvents(); }
@@ -149,15 +147,5 @@ public sealed class PersistenceTests(ProgramFixture program)
         while (await reader.ReadAsync())
             columns.Add($"{reader.GetString(0)}.{reader.GetString(1)} {(reader.GetString(2) == "YES" ? "null" : "not null")}");
         return columns.Order().ToList();
-    }
-
-    /// <summary>The settings hold the connection string AES-encrypted, in the form EncryptHelper decrypts.</summary>
-    private static string Encrypt(string connectionString)
-    {
-        using var aes = Aes.Create();
-        aes.Key = Encoding.UTF8.GetBytes("AES_KEY_16_CHARS");
-        aes.IV = Encoding.UTF8.GetBytes("AES_IV_16_CHARS_");
-        var plain = Encoding.UTF8.GetBytes(connectionString);
-        return Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
     }
 }

@@ -171,7 +171,7 @@ public sealed class ProgramFixture : IAsyncLifetime
     }
 
     /// <summary>The settings hold the connection string AES-encrypted, in the form EncryptHelper decrypts.</summary>
-    private static string EncryptConnectionString(string database)
+    public static string EncryptConnectionString(string database)
     {
         using var aes = Aes.Create();
         aes.Key = Encoding.UTF8.GetBytes("AES_KEY_16_CHARS");
