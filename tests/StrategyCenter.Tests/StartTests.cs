@@ -26,4 +26,12 @@ public sealed class StartTests(ProgramFixture program)
         Assert.Equal(HttpStatusCode.OK, (await program.Send("ListInstrumentsQuery", new { }, bearer: "local-admin-token")).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await program.Send("NoSuchQuery", new { })).Status);
     }
+
+    [Fact]
+    public async Task The_scheduler_runs_each_job_on_its_configured_cadence()
+    {
+        await program.Stub.DeleteAsync("/recorded");
+        await program.With(new Dictionary<string, string?> { ["Jobs:SignalrHeartbeatJob"] = "1" }, async _ =>
+            await ProgramFixture.Eventually(async () => (await program.Recorded())["hubCalls"]!.AsArray().Count(c => c!["method"]!.GetValue<string>() == "Heartbeat") >= 2));
+    }
 }
