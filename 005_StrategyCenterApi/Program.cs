@@ -47,16 +47,23 @@ using (var scope = app.Services.CreateScope())
 // Opens the quote hub connection now (when realtime prices are on), so a missing hub fails the start.
 app.Services.GetRequiredService<IQuoteProvider>();
 
-// Each job runs on its setting under Jobs: a cron string, or a number of seconds.
+// Each job runs on its setting under Jobs: a cron string, or a number of seconds; each run is logged.
+var jobLogger = app.Services.GetRequiredService<ILogger<IInvocable>>();
 app.Services.UseScheduler(scheduler =>
 {
     foreach (var job in typeof(MatchUpOrdersJob).Assembly.GetTypes().Where(t => t.IsClass && typeof(IInvocable).IsAssignableFrom(t)))
     {
         var cadence = app.Configuration[$"Jobs:{job.Name}"] ?? throw new InvalidOperationException($"Jobs:{job.Name} is not set");
         var scheduled = scheduler.ScheduleInvocableType(job);
-        (int.TryParse(cadence, out var seconds) ? scheduled.EverySeconds(seconds) : scheduled.Cron(cadence)).PreventOverlapping(job.Name);
+        (int.TryParse(cadence, out var seconds) ? scheduled.EverySeconds(seconds) : scheduled.Cron(cadence))
+            .PreventOverlapping(job.Name)
+            .When(() =>
+            {
+                jobLogger.LogInformation("Running {Job}", job.Name);
+                return Task.FromResult(true);
+            });
     }
-}).LogScheduledTaskProgress();
+});
 
 // The requests of StrategyCenter.Core by class name.
 var requestTypes = typeof(ICommand<>).Assembly.GetTypes()
