@@ -142,6 +142,10 @@ public sealed class RulesAndLogsTests(ProgramFixture program)
         Assert.Equal(["Delete"], await Actions("Delete"));
         Assert.Equal(["Add", "Delete"], (await Actions("Upsert")).Order());
         Assert.Empty(await AuditLogs(new { action = "Add", tableName = "noSuchTable" }));
+
+        // A key the database generates is recorded once the save has made it.
+        var strategyId = await program.NewStrategy($"audited-{Guid.NewGuid():N}");
+        Assert.Contains(await AuditLogs(new { action = "Add", tableName = "strategy", sortOrder = "desc", pageSize = 100 }), a => a!["recordId"]!.GetValue<string>().Contains($"{strategyId}"));
     }
 
     [Fact]

@@ -87,6 +87,19 @@ public sealed class InternalAuditLogEntity : AuditLogEntity
         }
     }
 
+    /// <summary>
+    /// Records the values the save generated, such as identity keys, which were still temporary
+    /// when the entry was captured.
+    /// </summary>
+    public void AddGeneratedValues()
+    {
+        foreach (var propertyEntry in TemporaryProperties)
+        {
+            var values = propertyEntry.Metadata.IsPrimaryKey() ? KeyValues : NewValues;
+            values[propertyEntry.Metadata.GetColumnName()] = HandleSingleValueObjectColumn(propertyEntry.CurrentValue!);
+        }
+    }
+
     private static object HandleSingleValueObjectColumn(object o)
     {
         return o switch

@@ -70,6 +70,7 @@ public sealed class SqlDbContext : DbContext
         {
             foreach (var auditLog in AuditLogs)
             {
+                auditLog.AddGeneratedValues();
                 // Entries with no old or new values are skipped, so no empty audit row is written.
                 if (auditLog.OldValues.Count == 0 && auditLog.NewValues.Count == 0)
                     continue;
