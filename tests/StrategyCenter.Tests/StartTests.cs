@@ -28,7 +28,7 @@ public sealed class StartTests(ProgramFixture program)
     }
 
     [Fact]
-    public async Task The_scheduler_runs_each_job_on_its_configured_cadence()
+    public async Task The_scheduler_runs_the_heartbeat_on_its_configured_cadence_and_each_run_calls_the_hub()
     {
         await program.Stub.DeleteAsync("/recorded");
         await program.With(new Dictionary<string, string?> { ["Jobs:SignalrHeartbeatJob"] = "1" }, async _ =>

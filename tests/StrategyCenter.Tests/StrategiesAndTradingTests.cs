@@ -193,13 +193,4 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
 
         Assert.Equal(2, (await ChangePosition(id, 3))["previousPosition"]!["value"]!.GetValue<int>());
     }
-
-    [Fact]
-    public async Task Each_heartbeat_run_calls_the_hub()
-    {
-        static int Heartbeats(JsonObject recorded) => recorded["hubCalls"]!.AsArray().Count(c => c!["method"]!.GetValue<string>() == "Heartbeat");
-        var before = Heartbeats(await program.Recorded());
-        await program.Run<SignalrHeartbeatJob>();
-        await ProgramFixture.Eventually(async () => Heartbeats(await program.Recorded()) == before + 1);
-    }
 }
