@@ -35,7 +35,7 @@ app.MapGet("/history", (string symbol, string? resolution, long? from, long? to,
         var r when long.TryParse(r, out var m) && m > 0 => m * 60,
         _ => 60,
     };
-    long end = to ?? DateTimeOffset.UtcNow.ToUnixTimeSeconds(), start = from ?? end - 120;
+    long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), end = Math.Min(to ?? now, now), start = from ?? end - 120;
     for (var t = start - ((start % step) + step) % step; t <= end && bars.Count < 10000; t += step)
         bars.Add(Store.MakeQuote(symbol, entry, DateTimeOffset.FromUnixTimeSeconds(t)));
     return bars;

@@ -146,6 +146,11 @@ public sealed class RulesAndLogsTests(ProgramFixture program)
         // A key the database generates is recorded once the save has made it.
         var strategyId = await program.NewStrategy($"audited-{Guid.NewGuid():N}");
         Assert.Contains(await AuditLogs(new { action = "Add", tableName = "strategy", sortOrder = "desc", pageSize = 100 }), a => a!["recordId"]!.GetValue<string>().Contains($"{strategyId}"));
+
+        // An update through the request records the values as loaded and as changed.
+        await program.Ok("UpdateStrategyCommand", new { account = "test001", strategyId, maxPosition = 7, hasWritePermission = false });
+        var update = (await AuditLogs(new { action = "Update", tableName = "strategy", sortOrder = "desc", pageSize = 100 })).Single(a => JsonNode.Parse(a!["recordId"]!.GetValue<string>())!["Id"]!.GetValue<int>() == strategyId)!;
+        Assert.Equal((5, 7), (JsonNode.Parse(update["oldValue"]!.GetValue<string>())!["maxPosition"]!.GetValue<int>(), JsonNode.Parse(update["newValue"]!.GetValue<string>())!["maxPosition"]!.GetValue<int>()));
     }
 
     [Fact]

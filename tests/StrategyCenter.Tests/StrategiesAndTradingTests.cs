@@ -122,19 +122,22 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
         var opened = await ChangePosition(id, 2);
         Assert.Equal((0, 2), (opened["previousPosition"]!["value"]!.GetValue<int>(), opened["currentPosition"]!["value"]!.GetValue<int>()));
         await AssertError(program.Send("CreatePositionChangeLogCommand", new { account = "test001", strategyId = id, symbol = "TX-2612", targetPosition = 2, price = 20000, orderType = "Limit" }), "部位無異動");
+        await ChangePosition(id, 1, 20050);
         await ChangePosition(id, 0, 20050);
 
-        // Two contracts gain 50 points of 200 each, less 5 points of slippage a contract on each leg.
-        await ProgramFixture.Eventually(async () => await Count("""SELECT count(*) FROM portfolio WHERE "strategyId" = @id AND "realizedPnl" = 16000""", id) == 1);
-        Assert.Equal(1, await Count("""SELECT count(*) FROM "performanceOverview" WHERE "strategyId" = @id AND period = 'All' AND "totalPnl" = 16000""", id));
-        Assert.Equal(2, await Count("""SELECT count(*) FROM "transaction" WHERE "strategyId" = @id AND qty = 2""", id));
+        // Two contracts gain 50 points of 200 each, less 5 points of slippage a contract on each leg;
+        // both closes reach today's portfolio row, and no row is dated after now.
+        await ProgramFixture.Eventually(async () => await Count("""SELECT count(*) FROM "performanceOverview" WHERE "strategyId" = @id AND period = 'All' AND "totalPnl" = 16000""", id) == 1);
+        await ProgramFixture.Eventually(async () => await Count("""SELECT "realizedPnl" FROM portfolio WHERE "strategyId" = @id ORDER BY datetime DESC LIMIT 1""", id) == 16000);
+        Assert.Equal(0, await Count("""SELECT count(*) FROM portfolio WHERE "strategyId" = @id AND datetime > now()""", id));
+        Assert.Equal(3, await Count("""SELECT count(*) FROM "transaction" WHERE "strategyId" = @id""", id));
 
         var recorded = await program.Recorded();
         var signals = recorded["webhooks"]!.AsArray().SelectMany(w => w!["body"]!.AsArray()).Where(t => t!["strategyId"]!.GetValue<int>() == id);
-        Assert.Equal(["B O 0>2 @20000", "S C 2>0 @20050"], signals.Select(t => $"{t!["bs"]} {t["positionType"]} {t["previsous"]}>{t["current"]} @{t["price"]}"));
+        Assert.Equal(["B O 0>2 @20000", "S C 2>1 @20050", "S C 1>0 @20050"], signals.Select(t => $"{t!["bs"]} {t["positionType"]} {t["previsous"]}>{t["current"]} @{t["price"]}"));
         var changes = recorded["hubCalls"]!.AsArray().Where(c => c!["method"]!.GetValue<string>() == "PositionChanged").Select(c => c!["args"]![0]!)
             .Where(log => log["strategyId"]!["value"]!.GetValue<int>() == id);
-        Assert.Equal(["0>2", "2>0"], changes.Select(log => $"{log["previousPosition"]!["value"]}>{log["currentPosition"]!["value"]}"));
+        Assert.Equal(["0>2", "2>1", "1>0"], changes.Select(log => $"{log["previousPosition"]!["value"]}>{log["currentPosition"]!["value"]}"));
     }
 
     [Fact]
@@ -163,6 +166,7 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
         await ProgramFixture.Eventually(async () => await Count("""SELECT count(*) FROM "transaction" WHERE "strategyId" = @id AND bs = 'B' AND price = 19940""", buyer) == 1);
 
         await AssertError(program.Send("CreateOrderCommand", new { account = "test001", strategyId = buyer, symbol = "TX-2612", price = 1, qty = 1, bs = "Buy", positionType = "A", orderType = "Market", timeInForce = "ROD" }), "無此委託單買賣別");
+        await AssertError(program.Send("CreateOrderCommand", new { account = "test001", strategyId = buyer, symbol = "TX-2612", price = 1, qty = 1, bs = "B", positionType = "X", orderType = "Market", timeInForce = "ROD" }), "無此委託單部位別");
     }
 
     [Fact]

@@ -86,7 +86,7 @@ internal sealed class CreateOrderCommandHandler : ICommandHandler<CreateOrderCom
 
         var positionTypeMaybe = PositionType.FromName(command.PositionType, true);
         if (positionTypeMaybe.IsNull)
-            return DomainErrors.Order.InvalidOrderBs().ToResult<OrderEntity>();
+            return DomainErrors.Order.InvalidPositionType().ToResult<OrderEntity>();
 
         var orderTypeMaybe = OrderType.FromName(command.OrderType, true);
         if (orderTypeMaybe.IsNull)

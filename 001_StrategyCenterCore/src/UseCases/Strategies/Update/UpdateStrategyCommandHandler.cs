@@ -37,6 +37,8 @@ public sealed class UpdateStrategyCommandHandler(IUnitOfWork _unitOfWork, IStrat
 			return DomainErrors.Strategy.NotFoundStrategy(strategyId).ToResult<StrategyEntity>();
 
 		StrategyEntity strategy = strategyMaybe.Value;
+		// The strategy was read untracked; attaching it keeps the loaded values as the originals the audit compares.
+		_unitOfWork.StrategyRepository.Attach(strategy);
 
 		// Update SymbolRoot
 		if (!string.IsNullOrWhiteSpace(command.SymbolRoot))
