@@ -15,8 +15,6 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
     private const string Symbol = "TX-2612";
     private static readonly DateTime Now = DateTime.UtcNow;
 
-    private static string Unique(string name) => $"{name}-{Guid.NewGuid():N}"[..24];
-
     /// <summary>
     /// Imports TX-2612 fills of test001's strategy: a simulated round trip (buy 1 at 20000, sell at
     /// 19900: a loss) then, after going online, a live one (buy 2 at 20000, sell at 20300: a gain),
@@ -24,7 +22,7 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
     /// </summary>
     private async Task<int> ImportedStrategy(string name)
     {
-        var id = await program.NewStrategy(Unique(name));
+        var id = await program.NewStrategy(ProgramFixture.Unique(name));
         await Import(id, Now.AddHours(-3),
             (1, 20000m, Now.AddHours(-5)), (-1, 19900m, Now.AddHours(-4)),
             (2, 20000m, Now.AddHours(-2)), (-2, 20300m, Now.AddHours(-1)));
@@ -37,13 +35,6 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
             account = "test001", strategyId, onlineDatetime = online, hasWritePermission = true,
             internalOrders = rows.Select(r => new { symbol = Symbol, price = r.Price, qty = r.Qty, datetime = r.At }),
         });
-
-    private async Task<string> Error(string request, object body)
-    {
-        var (status, json) = await program.Send(request, body);
-        Assert.Equal(HttpStatusCode.BadRequest, status);
-        return json!["message"]!.GetValue<string>();
-    }
 
     private static JsonArray Data(JsonNode page) => page["data"]!.AsArray();
 
@@ -61,14 +52,14 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
         var export = await program.Ok("ExportTransactionsQuery", new { account = "test001", strategyId = id, includedSimulated = true, sortOrder = "desc", hasReadPermission = true });
         Assert.Equal(new[] { 20300m, 20000m, 19900m, 20000m }, export.AsArray().Select(t => t!["price"]!.GetValue<decimal>()));
 
-        Assert.StartsWith("無策略ID:「999999」", await Error("ListTransactionsQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
-        Assert.StartsWith("無策略ID:「999999」", await Error("ExportTransactionsQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
+        Assert.StartsWith("無策略ID:「999999」", await program.Error("ListTransactionsQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
+        Assert.StartsWith("無策略ID:「999999」", await program.Error("ExportTransactionsQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
     }
 
     [Fact]
     public async Task Import_writes_orders_transactions_round_trips_open_position_portfolio_and_overview_once()
     {
-        var id = await program.NewStrategy(Unique("import"));
+        var id = await program.NewStrategy(ProgramFixture.Unique("import"));
         Assert.True((await Import(id, Now.AddHours(-3),
             (1, 20000m, Now.AddHours(-5)), (-1, 19900m, Now.AddHours(-4)),
             (2, 20000m, Now.AddHours(-2)), (-2, 20300m, Now.AddHours(-1)),
@@ -89,7 +80,7 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
 
         var orders = await program.Ok("ListInternalOrdersQuery", new { account = "test001", strategyId = id, symbol = Symbol, datetimeGte = Now.AddDays(-1), hasReadPermission = true });
         Assert.Equal(5, orders["totalCount"]!.GetValue<int>());
-        Assert.StartsWith($"策略ID:「{id}」已有交易紀錄", await Error("ImportTransactionsCommand", new
+        Assert.StartsWith($"策略ID:「{id}」已有交易紀錄", await program.Error("ImportTransactionsCommand", new
         {
             account = "test001", strategyId = id, onlineDatetime = Now, hasWritePermission = true,
             internalOrders = new[] { new { symbol = Symbol, price = 20000m, qty = 1, datetime = Now.AddHours(-1) } },
@@ -117,7 +108,7 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
     [Fact]
     public async Task Betamatrix_restore_stores_its_closed_records_as_simulated_orders_and_transactions()
     {
-        var id = await program.NewStrategy(Unique("beta"));
+        var id = await program.NewStrategy(ProgramFixture.Unique("beta"));
         var (status, json) = await RestoreBetamatrix(id);
         Assert.True(status == HttpStatusCode.OK && json!.GetValue<bool>(), json?.ToJsonString());
 
@@ -135,7 +126,7 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
     [Fact]
     public async Task Mdbs_restore_stores_orders_and_the_final_position_once()
     {
-        var id = await program.NewStrategy(Unique("mdbs"));
+        var id = await program.NewStrategy(ProgramFixture.Unique("mdbs"));
         var body = new
         {
             strategyId = id, onlineDatetime = Now.AddHours(-3),
@@ -153,13 +144,13 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
         var logs = await program.Ok("ListPositionChangeLogsQuery", new { account = "test001", strategyId = id, hasReadPermission = true });
         Assert.Equal(2, Data(logs).Single()!["currentPosition"]!["value"]!.GetValue<int>());
 
-        Assert.StartsWith($"策略ID:「{id}」已有交易紀錄", await Error("RestoreMdbsOrdersCommand", body));
+        Assert.StartsWith($"策略ID:「{id}」已有交易紀錄", await program.Error("RestoreMdbsOrdersCommand", body));
     }
 
     [Fact]
     public async Task Position_details_value_an_open_position_at_the_stand_in_close()
     {
-        var id = await program.NewStrategy(Unique("position"));
+        var id = await program.NewStrategy(ProgramFixture.Unique("position"));
         await program.SetPrice(Symbol, 20100m, 20099m, 20101m);
         await program.Ok("CreatePositionChangeLogCommand", new { account = "test001", strategyId = id, symbol = Symbol, targetPosition = 2, price = 20000m, orderType = "Limit" });
 
@@ -171,7 +162,7 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
         Assert.Equal(20100m, detail["marketPrice"]!.GetValue<decimal>());
         Assert.Equal(2 * 100 * 200m, detail["pnl"]!.GetValue<decimal>());
 
-        Assert.StartsWith("無策略ID:「999999」", await Error("ListPositionDetailsQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
+        Assert.StartsWith("無策略ID:「999999」", await program.Error("ListPositionDetailsQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
     }
 
     [Fact]
@@ -190,7 +181,7 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
         var export = await program.Ok("ExportTradesQuery", new { account = "test001", strategyId = id, sortOrder = "desc", hasReadPermission = true });
         Assert.Equal(new[] { 2, 1 }, export.AsArray().Select(t => t!["openPositionQty"]!.GetValue<int>()));
 
-        Assert.Equal("最多僅支援10支策略組合績效", await Error("GetStrategiesStatementQuery", new { account = "test001", strategyIds = string.Join(',', Enumerable.Range(1, 11)), readableStrategyIds = Array.Empty<int>(), isAdmin = true }));
+        Assert.Equal("最多僅支援10支策略組合績效", await program.Error("GetStrategiesStatementQuery", new { account = "test001", strategyIds = string.Join(',', Enumerable.Range(1, 11)), readableStrategyIds = Array.Empty<int>(), isAdmin = true }));
     }
 
     [Fact]
@@ -205,8 +196,8 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
         Assert.Equal(realized, group.AsArray().Sum(p => p!["dailyRealizedPnl"]!.GetValue<decimal>()));
         Assert.All(group.AsArray(), p => Assert.Equal(-1, p!["strategyId"]!.GetValue<int>()));
 
-        Assert.StartsWith("無策略ID:「999999」", await Error("ListStrategyPortfoliosQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
-        Assert.Equal("最多僅支援10支策略組合績效", await Error("ListStrategiesPortfoliosQuery", new { account = "test001", strategyIds = string.Join(',', Enumerable.Range(1, 11)), readableStrategyIds = Array.Empty<int>(), isAdmin = true }));
+        Assert.StartsWith("無策略ID:「999999」", await program.Error("ListStrategyPortfoliosQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
+        Assert.Equal("最多僅支援10支策略組合績效", await program.Error("ListStrategiesPortfoliosQuery", new { account = "test001", strategyIds = string.Join(',', Enumerable.Range(1, 11)), readableStrategyIds = Array.Empty<int>(), isAdmin = true }));
     }
 
     [Fact]
@@ -222,13 +213,13 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
         var group = await program.Ok("ListStrategiesMonthlyPortfoliosQuery", new { account = "test001", strategyIds = $"{id}", readableStrategyIds = Array.Empty<int>(), isAdmin = true });
         Assert.Equal(realized, group.AsArray().Sum(m => m!["realizedPnl"]!.GetValue<decimal>()));
 
-        Assert.Equal("最多僅支援10支策略組合績效", await Error("ListStrategiesMonthlyPortfoliosQuery", new { account = "test001", strategyIds = string.Join(',', Enumerable.Range(1, 11)), readableStrategyIds = Array.Empty<int>(), isAdmin = true }));
+        Assert.Equal("最多僅支援10支策略組合績效", await program.Error("ListStrategiesMonthlyPortfoliosQuery", new { account = "test001", strategyIds = string.Join(',', Enumerable.Range(1, 11)), readableStrategyIds = Array.Empty<int>(), isAdmin = true }));
     }
 
     [Fact]
     public async Task Overview_ranking_filters_by_owner_name_and_range_and_sorts_by_a_column()
     {
-        var name = Unique("ranking");
+        var name = ProgramFixture.Unique("ranking");
         var id = await program.NewStrategy(name);
         await Import(id, Now.AddHours(-6), (1, 20000m, Now.AddHours(-5)), (-1, 20100m, Now.AddHours(-4)));
 
@@ -244,7 +235,7 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
         var above = await program.Ok("ListPerformanceOverviewsQuery", new { period = "All", isAdmin = true, strategyName = name, totalPnlGte = totalPnl + 1 });
         Assert.Empty(Data(above));
 
-        Assert.Equal("無此統計區間", await Error("ListPerformanceOverviewsQuery", new { period = "Weekly", isAdmin = true }));
+        Assert.Equal("無此統計區間", await program.Error("ListPerformanceOverviewsQuery", new { period = "Weekly", isAdmin = true }));
     }
 
     [Fact]
@@ -258,14 +249,14 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
         Assert.True(simulated < 0 && online > 0);
         Assert.Equal(online - simulated, comparison["diffTradeStatistic"]!["totalPnl"]!.GetValue<decimal>());
 
-        Assert.StartsWith("無策略ID:「999999」", await Error("PerformanceComparisonQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
+        Assert.StartsWith("無策略ID:「999999」", await program.Error("PerformanceComparisonQuery", new { account = "test001", strategyId = 999999, hasReadPermission = true }));
     }
 
     [Fact]
     public async Task Overview_and_portfolio_jobs_log_their_run_and_upsert_rows()
     {
         // A Betamatrix restore stores trades but leaves overview and portfolio to these jobs.
-        var id = await program.NewStrategy(Unique("recompute"));
+        var id = await program.NewStrategy(ProgramFixture.Unique("recompute"));
         Assert.Equal(HttpStatusCode.OK, (await RestoreBetamatrix(id)).Status);
         var started = DateTime.UtcNow.AddSeconds(-1);
 
@@ -285,7 +276,7 @@ public sealed class HistoryAndReportsTests(ProgramFixture program)
     [Fact]
     public async Task Abnormal_strategy_job_stops_uploads_of_a_strategy_with_more_than_fifty_recent_transactions()
     {
-        var busy = await program.NewStrategy(Unique("busy"));
+        var busy = await program.NewStrategy(ProgramFixture.Unique("busy"));
         var now = DateTime.UtcNow;
         var rows = Enumerable.Range(0, 26).SelectMany(i => new[] { (1, 20000m, now.AddSeconds(-100 + 2 * i)), (-1, 20010m, now.AddSeconds(-99 + 2 * i)) }).ToArray();
         await Import(busy, now.AddHours(-1), rows);

@@ -7,8 +7,11 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
+using StrategyCenter.Core.Abstractions;
+using StrategyCenter.Core.Domain;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -94,6 +97,17 @@ public sealed class ProgramFixture : IAsyncLifetime
         return json!;
     }
 
+    /// <summary>Sends the request and returns the message of the domain error it must answer with (400).</summary>
+    public async Task<string> Error(string requestName, object body, string? bearer = null)
+    {
+        var (status, json) = await Send(requestName, body, bearer);
+        Assert.Equal(HttpStatusCode.BadRequest, status);
+        return json!["message"]!.GetValue<string>();
+    }
+
+    /// <summary>The name with a random suffix, 24 characters long, so runs on one database do not clash.</summary>
+    public static string Unique(string name) => $"{name}-{Guid.NewGuid():N}"[..24];
+
     /// <summary>
     /// Runs the action against a second start of the program with settings changed (e.g. another
     /// Organization), then puts the shared settings back as the fixture's own start read them.
@@ -126,6 +140,22 @@ public sealed class ProgramFixture : IAsyncLifetime
         var id = strategy["id"]!.GetValue<int>();
         await Eventually(async () => (await Send("PerformanceComparisonQuery", new { account, strategyId = id, hasReadPermission = true })).Status == HttpStatusCode.OK);
         return id;
+    }
+
+    /// <summary>
+    /// Reports the strategy's position in the symbol and waits until its internal orders are done: the
+    /// next change is measured against the transactions, which the fill writes in the background.
+    /// </summary>
+    public async Task<JsonNode> ChangePosition(int strategyId, int target, decimal price = 20000, string symbol = "TX-2612")
+    {
+        var log = await Ok("CreatePositionChangeLogCommand", new { account = "test001", strategyId, symbol, targetPosition = target, price, orderType = "Limit" });
+        await Eventually(async () =>
+        {
+            using var scope = Factory.Services.CreateScope();
+            var orders = scope.ServiceProvider.GetRequiredService<IUnitOfWork>().InternalOrderRepository.GetQueryable().Where(o => o.StrategyId == StrategyId.From(strategyId));
+            return await orders.AnyAsync() && await orders.AllAsync(o => o.Status == OrderStatus.Done);
+        });
+        return log;
     }
 
     /// <summary>Gives the stand-in a price for the symbol (bars and quotes are made from it).</summary>

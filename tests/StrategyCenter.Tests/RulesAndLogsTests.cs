@@ -20,16 +20,14 @@ public sealed class RulesAndLogsTests(ProgramFixture program)
     public async Task Contract_roll_rules_are_created_listed_updated_and_deleted()
     {
         var day = DateTime.UtcNow.Date.AddDays(40);
-        var same = await program.Send("CreateContractRollRuleCommand", new { symbolRoot = "MTX", previousContractMonth = "203001", nextContractMonth = "203001", scheduleDatetime = day });
-        Assert.Equal((HttpStatusCode.BadRequest, "不允許輸入相同的合約月份"), (same.Status, same.Json!["message"]!.GetValue<string>()));
+        Assert.Equal("不允許輸入相同的合約月份", await program.Error("CreateContractRollRuleCommand", new { symbolRoot = "MTX", previousContractMonth = "203001", nextContractMonth = "203001", scheduleDatetime = day }));
 
         await program.Ok("CreateContractRollRuleCommand", new { symbolRoot = "MTX", previousContractMonth = "203001", nextContractMonth = "203002", previousContractPrice = 100m, scheduleDatetime = day });
         await program.Ok("UpdateContractRollRuleCommand", new { symbolRoot = "MTX", previousContractMonth = "203001", nextContractMonth = "203003", nextContractPrice = 105m, triggered = true });
         var rule = Assert.Single(await RollRules(new { symbolRoot = "MTX", datetimeGte = day.AddDays(-1), datetimeLte = day.AddDays(1) }));
         Assert.Equal(("203003", 100m, 105m, true), (rule["nextContractMonth"]!.GetValue<string>(), rule["previousContractPrice"]!.GetValue<decimal>(), rule["nextContractPrice"]!.GetValue<decimal>(), rule["triggered"]!.GetValue<bool>()));
 
-        var refused = await program.Send("DeleteContractRollRuleCommand", new { symbolRoot = "MTX", previousContractMonth = "203001" });
-        Assert.Equal((HttpStatusCode.BadRequest, "不可刪除已執行的商品根「MTX/203001」轉倉規則"), (refused.Status, refused.Json!["message"]!.GetValue<string>()));
+        Assert.Equal("不可刪除已執行的商品根「MTX/203001」轉倉規則", await program.Error("DeleteContractRollRuleCommand", new { symbolRoot = "MTX", previousContractMonth = "203001" }));
         await program.Ok("UpdateContractRollRuleCommand", new { symbolRoot = "MTX", previousContractMonth = "203001", triggered = false });
         await program.Ok("DeleteContractRollRuleCommand", new { symbolRoot = "MTX", previousContractMonth = "203001" });
         Assert.Empty(await RollRules(new { symbolRoot = "MTX", datetimeGte = day.AddDays(-1), datetimeLte = day.AddDays(1) }));
@@ -39,7 +37,7 @@ public sealed class RulesAndLogsTests(ProgramFixture program)
     public async Task A_due_roll_rule_moves_positions_to_the_next_contract_and_one_without_prices_fails()
     {
         var id = await StrategyOnOwnRoot("rules-b-roll");
-        await Hold(id, $"{Root}-2612", 2, 20000m);
+        await program.ChangePosition(id, 2, 20000m, $"{Root}-2612");
         await program.SetPrice($"{Root}-2701", 20080m, 20079m, 20081m);
         var due = DateTime.UtcNow.AddMinutes(-1);
         await program.Ok("CreateContractRollRuleCommand", new { symbolRoot = Root, previousContractMonth = "202612", nextContractMonth = "202701", previousContractPrice = 20050m, scheduleDatetime = due });
@@ -64,8 +62,7 @@ public sealed class RulesAndLogsTests(ProgramFixture program)
         var day = DateTime.UtcNow.Date.AddDays(40);
         var rule = new { symbolRoot = "MTX", contractMonth = "203001", scheduleDatetime = day };
         await program.Ok("CreateContractSettlementRuleCommand", rule);
-        var again = await program.Send("CreateContractSettlementRuleCommand", rule);
-        Assert.Equal((HttpStatusCode.BadRequest, "商品根「MTX」已存在「203001」結算規則"), (again.Status, again.Json!["message"]!.GetValue<string>()));
+        Assert.Equal("商品根「MTX」已存在「203001」結算規則", await program.Error("CreateContractSettlementRuleCommand", rule));
 
         await program.Ok("UpdateContractSettlementRuleCommand", new { symbolRoot = "MTX", contractMonth = "203001", settlementPrice = 21000m });
         var listed = Assert.Single(await SettlementRules(new { symbolRoot = "MTX", contractMonth = "203001", datetimeGte = day.AddDays(-1), datetimeLte = day.AddDays(1) }));
@@ -79,7 +76,7 @@ public sealed class RulesAndLogsTests(ProgramFixture program)
     public async Task A_due_settlement_rule_closes_positions_at_its_price_and_one_without_price_stays_untriggered()
     {
         var id = await StrategyOnOwnRoot("rules-b-settle");
-        await Hold(id, $"{Root}-2709", -1, 20000m);
+        await program.ChangePosition(id, -1, 20000m, $"{Root}-2709");
         var due = DateTime.UtcNow.AddMinutes(-1);
         await program.Ok("CreateContractSettlementRuleCommand", new { symbolRoot = Root, contractMonth = "202709", settlementPrice = 20300m, scheduleDatetime = due });
         await program.Ok("CreateContractSettlementRuleCommand", new { symbolRoot = Root, contractMonth = "202712", scheduleDatetime = due });
@@ -190,18 +187,6 @@ public sealed class RulesAndLogsTests(ProgramFixture program)
                 enableDisplay = true, enableTrading = true,
             });
         return await program.NewStrategy(name, symbolRoot: Root);
-    }
-
-    /// <summary>Reports the position and waits until its internal order is done (the transactions it rests on are in).</summary>
-    private async Task Hold(int strategyId, string symbol, int position, decimal price)
-    {
-        await program.Ok("CreatePositionChangeLogCommand", new { account = "test001", strategyId, symbol, targetPosition = position, price, orderType = "Limit" });
-        await ProgramFixture.Eventually(async () =>
-        {
-            using var scope = program.Factory.Services.CreateScope();
-            var orders = scope.ServiceProvider.GetRequiredService<IUnitOfWork>().InternalOrderRepository.GetQueryable().Where(o => o.StrategyId == StrategyId.From(strategyId));
-            return await orders.AnyAsync() && await orders.AllAsync(o => o.Status == OrderStatus.Done);
-        });
     }
 
     /// <summary>The strategy's internal orders, oldest first, as "symbol bs qty type price".</summary>

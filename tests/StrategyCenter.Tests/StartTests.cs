@@ -13,9 +13,7 @@ public sealed class StartTests(ProgramFixture program)
         Assert.Superset(new HashSet<string> { "TX", "MTX", "NK225M", "FDAX", "ZN", "Any" }, instruments.AsArray().Select(i => i!["id"]!.GetValue<string>()).ToHashSet());
         Assert.True(instruments.AsArray().Count >= 47);
 
-        var (status, json) = await program.Send("LoginUserCommand", new { account = "test001", password = "wrong" }, bearer: "");
-        Assert.Equal(HttpStatusCode.BadRequest, status);
-        Assert.Equal("密碼錯誤", json!["message"]!.GetValue<string>());
+        Assert.Equal("密碼錯誤", await program.Error("LoginUserCommand", new { account = "test001", password = "wrong" }, bearer: ""));
     }
 
     [Fact]

@@ -1,4 +1,3 @@
-using System.Net;
 using System.Text.Json.Nodes;
 using Npgsql;
 using StrategyCenter.Core.Domain.Jobs;
@@ -9,8 +8,6 @@ namespace StrategyCenter.Tests;
 [Collection(nameof(ProgramCollection))]
 public sealed class StrategiesAndTradingTests(ProgramFixture program)
 {
-    private static string Unique(string name) => $"{name}-{Guid.NewGuid():N}"[..24];
-
     private static async Task<long> Count(string sql, int strategyId)
     {
         await using var connection = new NpgsqlConnection(ProgramFixture.ConnectionString(ProgramFixture.Database));
@@ -20,28 +17,10 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
         return Convert.ToInt64(await command.ExecuteScalarAsync());
     }
 
-    /// <summary>
-    /// Reports a position change of TX-2612 and waits until its internal order is filled: the next
-    /// change is measured against the transactions, which the fill writes in the background.
-    /// </summary>
-    private async Task<JsonNode> ChangePosition(int strategyId, int target, decimal price = 20000)
-    {
-        var log = await program.Ok("CreatePositionChangeLogCommand", new { account = "test001", strategyId, symbol = "TX-2612", targetPosition = target, price, orderType = "Limit" });
-        await ProgramFixture.Eventually(async () => await Count("""SELECT count(*) FROM "internalOrder" WHERE "strategyId" = @id AND status <> 'Done'""", strategyId) == 0);
-        return log;
-    }
-
-    private static async Task AssertError(Task<(HttpStatusCode Status, JsonNode? Json)> sent, string message)
-    {
-        var (status, json) = await sent;
-        Assert.Equal(HttpStatusCode.BadRequest, status);
-        Assert.Contains(message, json!["message"]!.GetValue<string>());
-    }
-
     [Fact]
     public async Task A_strategy_is_created_with_its_overviews_then_read_updated_and_deleted()
     {
-        var id = await program.NewStrategy(Unique("J9"));
+        var id = await program.NewStrategy(ProgramFixture.Unique("J9"));
         Assert.Equal(10, await Count("""SELECT count(*) FROM "performanceOverview" WHERE "strategyId" = @id""", id));
 
         await program.Ok("UpdateStrategyCommand", new { account = "test001", strategyId = id, tags = new[] { "a", "b" }, hasWritePermission = false });
@@ -51,18 +30,18 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
         Assert.Equal(["C"], strategy["strategyTags"]!.AsArray().Select(t => t!["tagName"]!["value"]!.GetValue<string>()));
 
         await program.Ok("DeleteStrategyCommand", new { account = "test001", strategyId = id, hasWritePermission = false });
-        await AssertError(program.Send("GetStrategyQuery", new { account = "test001", strategyId = id, hasReadPermission = true }), $"「{id}」");
-        await AssertError(program.Send("CreateStrategyCommand", new { account = "test001", name = Unique("J9"), displayName = "x", symbolRoot = "TX", description = "x", barInterval = 1, barType = "Weeks", maxPosition = 1, maxOrderMultiplier = 1 }), "不存在此K棒種類");
+        Assert.Contains($"「{id}」", await program.Error("GetStrategyQuery", new { account = "test001", strategyId = id, hasReadPermission = true }));
+        Assert.Contains("不存在此K棒種類", await program.Error("CreateStrategyCommand", new { account = "test001", name = ProgramFixture.Unique("J9"), displayName = "x", symbolRoot = "TX", description = "x", barInterval = 1, barType = "Weeks", maxPosition = 1, maxOrderMultiplier = 1 }));
     }
 
     [Fact]
     public async Task An_admin_lists_every_strategy_and_a_strategist_their_own_and_readable_ones()
     {
-        var strategist = Unique("strategist");
+        var strategist = ProgramFixture.Unique("strategist");
         await program.Ok("CreateUserCommand", new { account = strategist, password = "secret1", name = strategist, role = "Strategist" });
-        var own = await program.NewStrategy(Unique("J9-own"), account: strategist);
-        var readable = await program.NewStrategy(Unique("J9-readable"));
-        var other = await program.NewStrategy(Unique("J9-other"));
+        var own = await program.NewStrategy(ProgramFixture.Unique("J9-own"), account: strategist);
+        var readable = await program.NewStrategy(ProgramFixture.Unique("J9-readable"));
+        var other = await program.NewStrategy(ProgramFixture.Unique("J9-other"));
         await program.Ok("UpdateUserCommand", new { account = strategist, readableStrategies = new[] { readable } });
         await program.Ok("CreateTagCommand", new { strategyId = readable, tagName = "listed", account = "test001", hasWritePermission = false });
         async Task<int[]> List(object query) => (await program.Ok("ListStrategiesQuery", query)).AsArray().Select(s => s!["id"]!.GetValue<int>()).Order().ToArray();
@@ -77,10 +56,10 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
     [Fact]
     public async Task Tags_are_added_upper_cased_listed_and_removed()
     {
-        var id = await program.NewStrategy(Unique("J10"));
-        var tag = Unique("tag");
+        var id = await program.NewStrategy(ProgramFixture.Unique("J10"));
+        var tag = ProgramFixture.Unique("tag");
         await program.Ok("CreateTagCommand", new { strategyId = id, tagName = tag, account = "test001", hasWritePermission = false });
-        await AssertError(program.Send("CreateTagCommand", new { strategyId = id, tagName = tag, account = "test001", hasWritePermission = false }), "已有標籤");
+        Assert.Contains("已有標籤", await program.Error("CreateTagCommand", new { strategyId = id, tagName = tag, account = "test001", hasWritePermission = false }));
         Assert.Contains(tag.ToUpperInvariant(), (await program.Ok("ListTagsQuery", new { })).AsArray().Select(t => t!["value"]!.GetValue<string>()));
 
         await program.Ok("DeleteTagCommand", new { strategyId = id, tagName = tag, account = "test001", hasWritePermission = false });
@@ -90,40 +69,40 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
     [Fact]
     public async Task Clearing_orders_removes_the_trading_history_and_regenerates_zero_overviews()
     {
-        var id = await program.NewStrategy(Unique("J11"));
+        var id = await program.NewStrategy(ProgramFixture.Unique("J11"));
         await program.SetPrice("TX-2612", 20000, 19999, 20001);
-        await ChangePosition(id, 1);
-        await ChangePosition(id, 0, 20100);
+        await program.ChangePosition(id, 1);
+        await program.ChangePosition(id, 0, 20100);
         await ProgramFixture.Eventually(async () => await Count("""SELECT count(*) FROM portfolio WHERE "strategyId" = @id""", id) == 1);
 
         await program.Ok("ClearOrdersCommand", new { account = "test001", strategyId = id, hasWritePermission = false });
         Assert.Equal(0, await Count("""SELECT (SELECT count(*) FROM "transaction" WHERE "strategyId" = @id) + (SELECT count(*) FROM "internalOrder" WHERE "strategyId" = @id) + (SELECT count(*) FROM "positionChangeLog" WHERE "strategyId" = @id) + (SELECT count(*) FROM portfolio WHERE "strategyId" = @id)""", id));
         Assert.Equal(10, await Count("""SELECT count(*) FROM "performanceOverview" WHERE "strategyId" = @id AND "numOfTrades" = 0 AND "totalPnl" = 0""", id));
-        await AssertError(program.Send("ClearOrdersCommand", new { account = "test001", strategyId = 999999, hasWritePermission = true }), "「999999」");
+        Assert.Contains("「999999」", await program.Error("ClearOrdersCommand", new { account = "test001", strategyId = 999999, hasWritePermission = true }));
     }
 
     [Fact]
     public async Task A_strategy_signal_is_upserted_and_needs_a_symbol()
     {
-        var id = await program.NewStrategy(Unique("J12"));
+        var id = await program.NewStrategy(ProgramFixture.Unique("J12"));
         var time = DateTime.UtcNow;
         await program.Ok("UpsertStrategySignalCommand", new { strategyId = id, symbol = "TX-2612", price = 20000, position = 1, kbarDatetime = time, fileWriteDatetime = time });
         await program.Ok("UpsertStrategySignalCommand", new { strategyId = id, symbol = "TX-2612", price = 20500, position = -2, kbarDatetime = time, fileWriteDatetime = time });
         Assert.Equal(1, await Count("""SELECT count(*) FROM "strategySignal" WHERE "Id" = @id AND price = 20500 AND position = -2""", id));
         Assert.Equal(1, await Count("""SELECT count(*) FROM "strategySignal" WHERE "Id" = @id""", id));
-        await AssertError(program.Send("UpsertStrategySignalCommand", new { strategyId = id, symbol = "", price = 1, position = 1, kbarDatetime = time, fileWriteDatetime = time }), "商品代碼不可為空");
+        Assert.Contains("商品代碼不可為空", await program.Error("UpsertStrategySignalCommand", new { strategyId = id, symbol = "", price = 1, position = 1, kbarDatetime = time, fileWriteDatetime = time }));
     }
 
     [Fact]
     public async Task A_position_change_trades_into_transactions_overview_portfolio_webhook_and_hub_calls()
     {
-        var id = await program.NewStrategy(Unique("J13"));
+        var id = await program.NewStrategy(ProgramFixture.Unique("J13"));
         await program.SetPrice("TX-2612", 20000, 19999, 20001);
-        var opened = await ChangePosition(id, 2);
+        var opened = await program.ChangePosition(id, 2);
         Assert.Equal((0, 2), (opened["previousPosition"]!["value"]!.GetValue<int>(), opened["currentPosition"]!["value"]!.GetValue<int>()));
-        await AssertError(program.Send("CreatePositionChangeLogCommand", new { account = "test001", strategyId = id, symbol = "TX-2612", targetPosition = 2, price = 20000, orderType = "Limit" }), "部位無異動");
-        await ChangePosition(id, 1, 20050);
-        await ChangePosition(id, 0, 20050);
+        Assert.Contains("部位無異動", await program.Error("CreatePositionChangeLogCommand", new { account = "test001", strategyId = id, symbol = "TX-2612", targetPosition = 2, price = 20000, orderType = "Limit" }));
+        await program.ChangePosition(id, 1, 20050);
+        await program.ChangePosition(id, 0, 20050);
 
         // Two contracts gain 50 points of 200 each, less 5 points of slippage a contract on each leg;
         // both closes reach today's portfolio row, and no row is dated after now.
@@ -143,8 +122,8 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
     [Fact]
     public async Task Matching_fills_market_orders_at_the_quote_and_limit_orders_once_the_bars_reach_them()
     {
-        var buyer = await program.NewStrategy(Unique("J14-buyer"));
-        var seller = await program.NewStrategy(Unique("J14-seller"));
+        var buyer = await program.NewStrategy(ProgramFixture.Unique("J14-buyer"));
+        var seller = await program.NewStrategy(ProgramFixture.Unique("J14-seller"));
         await program.SetPrice("TX-2612", 20000, 19990, 20010, high: 20020, low: 19980);
         async Task<long> Order(int strategyId, string bs, string orderType, decimal price, string timeInForce = "ROD") =>
             (await program.Ok("CreateOrderCommand", new { account = "test001", strategyId, symbol = "TX-2612", price, qty = 1, bs, positionType = "A", orderType, timeInForce }))["id"]!.GetValue<long>();
@@ -165,15 +144,15 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
         Assert.Equal("Done", await Status(buyer, limit));
         await ProgramFixture.Eventually(async () => await Count("""SELECT count(*) FROM "transaction" WHERE "strategyId" = @id AND bs = 'B' AND price = 19940""", buyer) == 1);
 
-        await AssertError(program.Send("CreateOrderCommand", new { account = "test001", strategyId = buyer, symbol = "TX-2612", price = 1, qty = 1, bs = "Buy", positionType = "A", orderType = "Market", timeInForce = "ROD" }), "無此委託單買賣別");
-        await AssertError(program.Send("CreateOrderCommand", new { account = "test001", strategyId = buyer, symbol = "TX-2612", price = 1, qty = 1, bs = "B", positionType = "X", orderType = "Market", timeInForce = "ROD" }), "無此委託單部位別");
+        Assert.Contains("無此委託單買賣別", await program.Error("CreateOrderCommand", new { account = "test001", strategyId = buyer, symbol = "TX-2612", price = 1, qty = 1, bs = "Buy", positionType = "A", orderType = "Market", timeInForce = "ROD" }));
+        Assert.Contains("無此委託單部位別", await program.Error("CreateOrderCommand", new { account = "test001", strategyId = buyer, symbol = "TX-2612", price = 1, qty = 1, bs = "B", positionType = "X", orderType = "Market", timeInForce = "ROD" }));
     }
 
     [Fact]
     public async Task Orders_internal_orders_and_position_change_logs_are_listed_per_strategy()
     {
-        var id = await program.NewStrategy(Unique("J15"));
-        await ChangePosition(id, 1);
+        var id = await program.NewStrategy(ProgramFixture.Unique("J15"));
+        await program.ChangePosition(id, 1);
         await program.Ok("CreateOrderCommand", new { account = "test001", strategyId = id, symbol = "TX-2612", price = 1, qty = 1, bs = "B", positionType = "A", orderType = "Limit", timeInForce = "ROD" });
         async Task<JsonArray> List(string query, object? filter = null) => (await program.Ok(query, filter ?? new { account = "test001", strategyId = id, symbol = "TX-2612", hasReadPermission = false }))["data"]!.AsArray();
 
@@ -182,19 +161,19 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
         Assert.Equal(("Done", 1), (await List("ListInternalOrdersQuery")).Select(o => (o!["status"]!.GetValue<string>(), o["qty"]!.GetValue<int>())).Single());
         Assert.Equal(1, (await List("ListPositionChangeLogsQuery")).Single()!["currentPosition"]!["value"]!.GetValue<int>());
         foreach (var query in new[] { "ListOrdersQuery", "ListInternalOrdersQuery", "ListPositionChangeLogsQuery" })
-            await AssertError(program.Send(query, new { account = "test001", strategyId = 999999, symbol = "TX-2612", hasReadPermission = true }), "「999999」");
+            Assert.Contains("「999999」", await program.Error(query, new { account = "test001", strategyId = 999999, symbol = "TX-2612", hasReadPermission = true }));
     }
 
     [Fact]
     public async Task Archiving_keeps_only_the_newest_position_change_log_which_still_holds_the_position()
     {
-        var id = await program.NewStrategy(Unique("B7"));
-        await ChangePosition(id, 1);
-        await ChangePosition(id, 2);
+        var id = await program.NewStrategy(ProgramFixture.Unique("B7"));
+        await program.ChangePosition(id, 1);
+        await program.ChangePosition(id, 2);
         await program.Run<ArchivePositionChangeLogsJob>();
         Assert.Equal(1, await Count("""SELECT count(*) FROM "positionChangeLog" WHERE "strategyId" = @id AND archived AND "currentPosition" = 1""", id));
         Assert.Equal(1, await Count("""SELECT count(*) FROM "positionChangeLog" WHERE "strategyId" = @id AND NOT archived AND "currentPosition" = 2""", id));
 
-        Assert.Equal(2, (await ChangePosition(id, 3))["previousPosition"]!["value"]!.GetValue<int>());
+        Assert.Equal(2, (await program.ChangePosition(id, 3))["previousPosition"]!["value"]!.GetValue<int>());
     }
 }

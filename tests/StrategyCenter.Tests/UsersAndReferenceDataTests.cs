@@ -15,7 +15,7 @@ public sealed class UserTests(ProgramFixture program)
         Assert.InRange(new JwtSecurityTokenHandler().ReadJwtToken(token).ValidTo, DateTime.UtcNow.AddDays(30).AddMinutes(-1), DateTime.UtcNow.AddDays(30));
         Assert.Equal(HttpStatusCode.OK, (await program.Send("ListInstrumentsQuery", new { }, bearer: token)).Status);
 
-        Assert.Equal("帳號「nobody」不存在", await Answer.Error(program, "GenerateTokenCommand", new { account = "nobody", expiryDays = 30 }));
+        Assert.Equal("帳號「nobody」不存在", await program.Error("GenerateTokenCommand", new { account = "nobody", expiryDays = 30 }));
     }
 
     [Fact]
@@ -31,7 +31,7 @@ public sealed class UserTests(ProgramFixture program)
         Assert.Equal(("Renamed", false, 7), (updated["name"]!.GetValue<string>(), updated["enableUpload"]!.GetValue<bool>(), updated["readableStrategies"]![0]!.GetValue<int>()));
         Assert.Null(updated["password"]);
 
-        Assert.Equal("密碼強度須滿足規則", await Answer.Error(program, "UpdatePasswordCommand", new { account = "strategist-a", newPassword = "abc" }));
+        Assert.Equal("密碼強度須滿足規則", await program.Error("UpdatePasswordCommand", new { account = "strategist-a", newPassword = "abc" }));
         await program.Ok("UpdatePasswordCommand", new { account = "strategist-a", newPassword = "second2" });
         Assert.Equal(HttpStatusCode.BadRequest, (await program.Send("LoginUserCommand", new { account = "strategist-a", password = "first1" }, bearer: "")).Status);
         var (loginStatus, login) = await program.Send("LoginUserCommand", new { account = "strategist-a", password = "second2" }, bearer: "");
@@ -42,7 +42,7 @@ public sealed class UserTests(ProgramFixture program)
         Assert.Equal(HttpStatusCode.BadRequest, (await program.Send("GetUserQuery", new { account = "strategist-a" })).Status);
         Assert.DoesNotContain("strategist-a", Accounts(await program.Ok("ListUsersQuery", new { })));
 
-        Assert.Equal("不存在此用戶角色", await Answer.Error(program, "CreateUserCommand", new { account = "boss-a", password = "secret1", name = "Boss", role = "Boss" }));
+        Assert.Equal("不存在此用戶角色", await program.Error("CreateUserCommand", new { account = "boss-a", password = "secret1", name = "Boss", role = "Boss" }));
     }
 
     private static IEnumerable<string> Accounts(JsonNode users) => users.AsArray().Select(u => u!["account"]!.GetValue<string>());
@@ -70,9 +70,9 @@ public sealed class ReferenceDataTests(ProgramFixture program)
         await program.Ok("DeleteMarketHoursCommand", new { name = "Taifex-A" });
         Assert.DoesNotContain("Taifex-A", (await program.Ok("ListMarketHoursQuery", new { })).AsArray().Select(m => m!["name"]!.GetValue<string>()));
 
-        Assert.Equal("交易時間群組「全時段」已存在", await Answer.Error(program, "CreateMarketHoursCommand", new { name = "全時段", timezone = "GMT Standard Time", tradingSessions = sessions }));
-        Assert.Equal("無效的時區: Mars/Olympus", await Answer.Error(program, "CreateMarketHoursCommand", new { name = "Mars-A", timezone = "Mars/Olympus", tradingSessions = sessions }));
-        Assert.Equal("仍有商品正在使用交易時間群組「美國期貨」", await Answer.Error(program, "DeleteMarketHoursCommand", new { name = "美國期貨" }));
+        Assert.Equal("交易時間群組「全時段」已存在", await program.Error("CreateMarketHoursCommand", new { name = "全時段", timezone = "GMT Standard Time", tradingSessions = sessions }));
+        Assert.Equal("無效的時區: Mars/Olympus", await program.Error("CreateMarketHoursCommand", new { name = "Mars-A", timezone = "Mars/Olympus", tradingSessions = sessions }));
+        Assert.Equal("仍有商品正在使用交易時間群組「美國期貨」", await program.Error("DeleteMarketHoursCommand", new { name = "美國期貨" }));
     }
 
     [Fact]
@@ -94,10 +94,10 @@ public sealed class ReferenceDataTests(ProgramFixture program)
         Assert.Equal(("Renamed A", "202703", false, "美國期貨"), (read["displayName"]!.GetValue<string>(), read["currentContractMonth"]!.GetValue<string>(), read["enableTrading"]!.GetValue<bool>(), read["marketHours"]!["name"]!.GetValue<string>()));
 
         await program.Ok("DeleteInstrumentCommand", new { symbolRoot = "ZZA" });
-        Assert.Equal("商品「ZZA」不存在", await Answer.Error(program, "GetInstrumentQuery", new { symbolRoot = "ZZA" }));
+        Assert.Equal("商品「ZZA」不存在", await program.Error("GetInstrumentQuery", new { symbolRoot = "ZZA" }));
 
-        Assert.Equal("商品「TX」已存在", await Answer.Error(program, "CreateInstrumentCommand", new { symbolRoot = "TX", marketHoursName = "全時段", displayName = "TX", exchange = "TAIFEX", tradingSymbolRoots = new[] { "TXF" }, currency = "TWD" }));
-        Assert.Equal("商品「XYZ」不存在", await Answer.Error(program, "GetInstrumentQuery", new { symbolRoot = "XYZ" }));
+        Assert.Equal("商品「TX」已存在", await program.Error("CreateInstrumentCommand", new { symbolRoot = "TX", marketHoursName = "全時段", displayName = "TX", exchange = "TAIFEX", tradingSymbolRoots = new[] { "TXF" }, currency = "TWD" }));
+        Assert.Equal("商品「XYZ」不存在", await program.Error("GetInstrumentQuery", new { symbolRoot = "XYZ" }));
     }
 
     [Fact]
@@ -110,20 +110,10 @@ public sealed class ReferenceDataTests(ProgramFixture program)
         await program.Ok("DeleteTradingSymbolRootsCommand", new { symbolRoot = "ZQA" });
         Assert.DoesNotContain("ZQA", Roots(await program.Ok("ListTradingSymbolRootsQuery", new { })).Keys);
 
-        Assert.Equal("「TXF」已存在可交易商品根中", await Answer.Error(program, "CreateTradingSymbolRootsCommand", new { symbolRoot = "txf", name = "Duplicate" }));
+        Assert.Equal("「TXF」已存在可交易商品根中", await program.Error("CreateTradingSymbolRootsCommand", new { symbolRoot = "txf", name = "Duplicate" }));
     }
 
     private static Dictionary<string, string> Roots(JsonNode roots) =>
         roots.AsArray().ToDictionary(r => r!["symbolRoot"]!.GetValue<string>(), r => r!["name"]!.GetValue<string>());
 }
 
-file static class Answer
-{
-    /// <summary>Sends the request and returns the message of the domain error it must answer with (400).</summary>
-    public static async Task<string> Error(ProgramFixture program, string requestName, object body)
-    {
-        var (status, json) = await program.Send(requestName, body);
-        Assert.Equal(HttpStatusCode.BadRequest, status);
-        return json!["message"]!.GetValue<string>();
-    }
-}
