@@ -41,7 +41,7 @@ public sealed class InternalAuditLogEntity : AuditLogEntity
 
         foreach (var propertyEntry in entityEntry.Properties)
         {
-            if (propertyEntry.CurrentValue is null
+            if ((propertyEntry.CurrentValue is null && (entityEntry.State is not EntityState.Modified || propertyEntry.OriginalValue is null))
                 || AuditConfig.Options.PropertyFilters.Any(f => !f(entityEntry, propertyEntry)))
             {
                 continue;
