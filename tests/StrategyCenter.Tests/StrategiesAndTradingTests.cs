@@ -32,6 +32,7 @@ public sealed class StrategiesAndTradingTests(ProgramFixture program)
         await program.Ok("DeleteStrategyCommand", new { account = "test001", strategyId = id, hasWritePermission = false });
         Assert.Contains($"「{id}」", await program.Error("GetStrategyQuery", new { account = "test001", strategyId = id, hasReadPermission = true }));
         Assert.Contains("不存在此K棒種類", await program.Error("CreateStrategyCommand", new { account = "test001", name = ProgramFixture.Unique("J9"), displayName = "x", symbolRoot = "TX", description = "x", barInterval = 1, barType = "Weeks", maxPosition = 1, maxOrderMultiplier = 1 }));
+        Assert.Equal("帳號不可為空", await program.Error("GetStrategyQuery", new { account = "", strategyId = id, hasReadPermission = true }));
     }
 
     [Fact]

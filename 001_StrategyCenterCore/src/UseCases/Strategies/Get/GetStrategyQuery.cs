@@ -32,6 +32,10 @@ public sealed class GetStrategyQueryHandler : IQueryHandler<GetStrategyQuery, Re
         var accountMaybe = UserAccount.From(query.Account);
 
         var strategyId = StrategyId.From(query.StrategyId);
+        if (accountMaybe.HasError)
+        {
+            return accountMaybe.Errors.First().ToResult<StrategyEntity>();
+        }
 
         // A null strategy from the check gives the same not-found error as the position list.
         var strategyMaybe = await _strategyService.VerifyPermissionAndGetAsync(strategyId, accountMaybe.Value, query.HasReadPermission, cancellationToken);
