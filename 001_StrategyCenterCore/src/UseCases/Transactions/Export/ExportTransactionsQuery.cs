@@ -50,9 +50,14 @@ internal sealed class ExportTransactionsQueryHandler(
         // When the flag is absent, simulated trades are left out.
         var isIncludedSimulated = query.IncludedSimulated ?? false;
         // A blank or whitespace symbol becomes an empty symbol list.
-        IEnumerable<Symbol> symbols = !string.IsNullOrWhiteSpace(query.Symbol)
-            ? [Symbol.From(query.Symbol).Value]
-            : [];
+        IEnumerable<Symbol> symbols = [];
+        if (!string.IsNullOrWhiteSpace(query.Symbol))
+        {
+            var symbolErrorOr = Symbol.From(query.Symbol);
+            if (symbolErrorOr.HasError)
+                return symbolErrorOr.Errors.First().ToResult<List<TransactionEntity>>();
+            symbols = [symbolErrorOr.Value];
+        }
 
         var transactions = await _transactionService
             .ListAsync(
