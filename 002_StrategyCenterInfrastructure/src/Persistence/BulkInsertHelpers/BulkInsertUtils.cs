@@ -43,7 +43,7 @@ public static class BulkInsertUtils
             // allowed instead.
             bool isNullable = Nullable.GetUnderlyingType(columnType) != null;
             dataTable.Columns.Add(columnName, isNullable ? Nullable.GetUnderlyingType(columnType)! : columnType)
-                .AllowDBNull = isNullable;
+                .AllowDBNull = true;
         }
 
         foreach (TEntity item in items)
@@ -128,6 +128,7 @@ public static class BulkInsertUtils
         foreach (var subProp in propInfo.PropertyType.GetProperties().Where(p => p.CanRead))
         {
             var subPropertyMapping = ownedEntityType!.FindProperty(subProp.Name);
+            if (subPropertyMapping == null) continue;
             var columnName = subPropertyMapping?.FindColumn(storeObject)?.Name;
             yield return new DbProperty
             {
