@@ -102,13 +102,13 @@ internal sealed class InstrumentConfiguration : IEntityTypeConfiguration<Instrum
         builder.Property(inst => inst.PriceTick)
             .HasColumnName("priceTick")
             .HasColumnType("decimal(12, 5)")
-            .HasDefaultValue(1)
+            .HasDefaultValue(1m)
             .IsRequired();
 
         builder.Property(inst => inst.BigPointValue)
             .HasColumnName("bigPointValue")
             .HasColumnType("decimal(10, 3)")
-            .HasDefaultValue(1)
+            .HasDefaultValue(1m)
             .IsRequired();
 
         builder.Property(inst => inst.Currency)
