@@ -76,9 +76,9 @@ internal sealed class StrategyConfiguration : IEntityTypeConfiguration<StrategyE
         
         builder.Property(s => s.EnableSubscription).HasColumnName("enableSubscription").HasDefaultValue(false).IsRequired();
         
-        builder.Property(s => s.EnableUpload).HasColumnName("enableUpload").HasDefaultValue(true).IsRequired();
+        builder.Property(s => s.EnableUpload).HasColumnName("enableUpload").HasDefaultValue(true).ValueGeneratedNever().IsRequired();
         
-        builder.Property(s => s.EnableContractRoll).HasColumnName("enableContractRoll").HasDefaultValue(true).IsRequired();
+        builder.Property(s => s.EnableContractRoll).HasColumnName("enableContractRoll").HasDefaultValue(true).ValueGeneratedNever().IsRequired();
         
         builder.Property(s => s.Recommended).HasColumnName("recommended").HasDefaultValue(false).IsRequired();
 
