@@ -58,11 +58,13 @@ internal sealed class UserConfiguration : IEntityTypeConfiguration<UserEntity>
         builder.Property(user => user.EnableLogin)
             .HasColumnName("enableLogin")
             .HasDefaultValue(true)
+            .ValueGeneratedNever()
             .IsRequired();
 
         builder.Property(user => user.EnableUpload)
             .HasColumnName("enableUpload")
             .HasDefaultValue(true)
+            .ValueGeneratedNever()
             .IsRequired();
     }
 }
