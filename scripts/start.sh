@@ -2,6 +2,7 @@
 # Starts PostgreSQL, the outside-server stand-in (http://localhost:5100) and the program (http://localhost:5000).
 set -euo pipefail
 cd "$(dirname "$0")/.."
+export STRATEGYCENTER_INITIAL_ADMIN_PASSWORD="${STRATEGYCENTER_INITIAL_ADMIN_PASSWORD-@test001}"
 bash scripts/postgres.sh
 dotnet build StrategyCenter.sln -v q -nologo
 dotnet run --no-build --project stubs/OutsideServers &

@@ -1048,13 +1048,15 @@ public static class DbInitializer
             context.SaveChanges();
         }
 
-        // An account is created only when the user table is completely empty. A database that
-        // already has any user gets no default account.
-        if (!context.Set<UserEntity>().Any())
+        // An account is created only when the user table is completely empty and an initial
+        // admin password is supplied through the environment. A database that already has any
+        // user gets no default account.
+        var initialAdminPassword = Environment.GetEnvironmentVariable("STRATEGYCENTER_INITIAL_ADMIN_PASSWORD");
+        if (!context.Set<UserEntity>().Any() && !string.IsNullOrEmpty(initialAdminPassword))
         {
             // UserEntity.Create returns a result, and its Value is read directly. If account
             // creation is refused, that refusal is not checked here before the entity is added.
-            context.Set<UserEntity>().Add(UserEntity.Create(UserAccount.From("test001").Value, UserPassword.PlainText("@test001").Value, "test001", RoleType.Admin, true, true).Value);
+            context.Set<UserEntity>().Add(UserEntity.Create(UserAccount.From("test001").Value, UserPassword.PlainText(initialAdminPassword).Value, "test001", RoleType.Admin, true, true).Value);
             context.SaveChanges();
         }
 
