@@ -39,8 +39,8 @@ public sealed class QuoteProvider : IQuoteProvider
         }
 
         // Local DateTime values are turned into Unix seconds for the query string.
-        var gte = new DateTimeOffset(datetimeGte).ToUnixTimeSeconds();
-        var lte = new DateTimeOffset(datetimeLte).ToUnixTimeSeconds();
+        var gte = datetimeGte == default ? DateTimeOffset.MinValue.ToUnixTimeSeconds() : new DateTimeOffset(datetimeGte).ToUnixTimeSeconds();
+        var lte = datetimeLte == default ? DateTimeOffset.MinValue.ToUnixTimeSeconds() : new DateTimeOffset(datetimeLte).ToUnixTimeSeconds();
 
         var httpClient = _httpClientFactory.CreateClient("TvApi");
         var urlPath = $"history?symbol={symbol.Value}&resolution={resolution}&from={gte}&to={lte}&ws=true";
