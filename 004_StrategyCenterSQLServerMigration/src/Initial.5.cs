@@ -8,8 +8,6 @@ using StrategyCenter.Infrastructure.Persistence;
 namespace StrategyCenter.SQLServer.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(SqlDbContext))]
-    [Migration("20240629010221_Initial")]
     public partial class Initial : Migration
     {
         /// <inheritdoc />
