@@ -7,7 +7,7 @@ using StrategyCenter.Infrastructure.Persistence;
 namespace StrategyCenter.SQLServer.Migrations
 {
     // [DbContext] and [Migration("20240629010221_Initial")] are declared once, on the partial
-    // class in Initial.2.cs (the designer part).
+    // class in Initial.Designer.cs.
     /// <inheritdoc />
     public partial class Initial : Migration
     {

@@ -1,44 +1,68 @@
+using System.Collections.ObjectModel;
 using SeldeVia.SharedKernel;
-using MediatR;
-using Microsoft.Extensions.DependencyInjection;
+using Microsoft.AspNetCore.Authorization;
 using StrategyCenter.Core.Abstractions;
-using StrategyCenter.Core.Common.Exceptions;
-using StrategyCenter.Infrastructure.Persistence;
+using StrategyCenter.Core.Domain;
+using StrategyCenter.Core.Domain.Entities.InternalOrders.Events;
+using StrategyCenter.Core.Domain.Entities.Transactions.Events;
 
 namespace StrategyCenter.Infrastructure.Events.Dispatchers;
 
-#pragma warning disable CS9113 // 參數使用前未讀取。
-
 /// <summary>
-/// Takes the pending events from every tracked aggregate, clears them, then hands them to the bus.
+/// Dispatches entity domain events through IDomainEventBus instead of publishing directly.
 /// </summary>
-internal sealed class InMemoryChannelDomainEventDispatcher(
-    StrategyCenterDbContext _context,
-    IServiceProvider _serviceProvider,
-    IDomainEventBus _eventBus
-) : IDomainEventDispatcher
+internal sealed class InMemoryChannelDomainEventDispatcher : IDomainEventDispatcher
 {
-    public async Task DispatchAndClearEventsAsync(CancellationToken cancellationToken)
+    private readonly IDomainEventBus _eventBus;
+
+    public InMemoryChannelDomainEventDispatcher(IDomainEventBus _eventBus)
     {
-        var entities = _context.ChangeTracker
-            .Entries<Aggregate>()
-            .Where(x => x.Entity.DomainEvents.Any())
-            .Select(x => x.Entity);
-        
-        // Events are copied out first, because the entities query is lazy and would find nothing
-        // after clearing.
-        var domainEvents= entities
-            .SelectMany(x => x.DomainEvents)
-            .ToList();
-        
-        // Events are cleared before publishing, so a repeated dispatch does not send them again.
-        entities.ToList().ForEach(entity => entity.ClearDomainEvents());
-        
+        this._eventBus = _eventBus;
+    }
+
+    [AllowAnonymous]
+    public async Task DispatchAndClearDomainEvents(IEnumerable<IEntity> entities)
+    {
+        // The entity sequence is enumerated twice, here and in the loop, so a lazy sequence is
+        // evaluated twice.
+        var transactions = entities.OfType<TransactionEntity>();
+        await DispatchNotifyInternalOrderExecutedDomainEvents(transactions);
+
+        foreach (var entity in entities)
+        {
+            await DispatchAndClearDomainEvents(entity);
+        }
+    }
+
+    [AllowAnonymous]
+    public async Task DispatchAndClearDomainEvents(IEntity entity)
+    {
+        // Events are copied before clearing, so publishing works on a snapshot and events raised
+        // during publishing stay on the entity.
+        var domainEvents = entity.GetDomainEvents().ToArray();
+        entity.ClearDomainEvents();
+
         foreach (var domainEvent in domainEvents)
         {
-            // This only enqueues. Handlers run later in the background jobs, in their own scopes.
-            await _eventBus.PublishAsync(domainEvent, cancellationToken);
+            await _eventBus.PublishAsync(domainEvent).ConfigureAwait(false);
+        }
+    }
+
+    [AllowAnonymous]
+    public async Task DispatchNotifyInternalOrderExecutedDomainEvents(IEnumerable<TransactionEntity> entities)
+    {
+        // Events are only read here, not cleared; they are still published one by one afterwards.
+        var internalOrderExecutedEvents = entities
+            .SelectMany(e => e.GetDomainEvents())
+            .OfType<InternalOrderExecutedEvent>();
+
+        // With no executed-order events, no notice is sent at all rather than an empty one.
+        if (internalOrderExecutedEvents.Any())
+        {
+            List<InternalOrderExecutedEvent> events = new List<InternalOrderExecutedEvent>();
+            events.AddRange(internalOrderExecutedEvents);
+            var notification = new TransactionNotificationEvent(new ReadOnlyCollection<InternalOrderExecutedEvent>(events));
+            await _eventBus.PublishAsync(notification).ConfigureAwait(false);
         }
     }
 }
-#pragma warning restore CS9113 // 參數使用前未讀取。

@@ -14,7 +14,7 @@ namespace StrategyCenter.SQLServer.Migrations
             // Tables are created parents first (marketHours, user, instrument, strategy) so that
             // every inline foreign key below points at a table that already exists. Column types,
             // lengths, defaults, keys, indexes and delete behaviours follow the target model in
-            // Initial.2.cs (BuildTargetModel).
+            // Initial.Designer.cs (BuildTargetModel).
             migrationBuilder.CreateTable(
                 name: "auditLog",
                 columns: table => new
