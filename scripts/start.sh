@@ -8,4 +8,4 @@ dotnet build StrategyCenter.sln -v q -nologo
 dotnet run --no-build --project stubs/OutsideServers &
 trap 'kill $! 2>/dev/null' EXIT
 for _ in $(seq 1 30); do curl -s -o /dev/null http://localhost:5100/recorded && break; sleep 1; done
-dotnet run --no-build --project 005_StrategyCenterApi
+dotnet run --no-build --project StrategyCenter.Api
