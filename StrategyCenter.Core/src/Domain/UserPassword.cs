@@ -157,13 +157,13 @@ public sealed class UserPassword : SingleValueObject<string>
         {
             // 安全地解密密碼以便 BCrypt 可以哈希它
             bstrPassword = Marshal.SecureStringToGlobalAllocUnicode(securePassword);
-            string? temp = Marshal.PtrToStringUni(bstrPassword);
-            if (string.IsNullOrEmpty(temp))
+            string? plainPassword = Marshal.PtrToStringUni(bstrPassword);
+            if (string.IsNullOrEmpty(plainPassword))
             {
-                throw new ArgumentNullException(nameof(temp), "無法取得密碼明文");
+                throw new ArgumentNullException(nameof(plainPassword), "無法取得密碼明文");
             }
             // 使用 BCrypt 哈希密碼
-            return BCrypt.Net.BCrypt.HashPassword(temp);
+            return BCrypt.Net.BCrypt.HashPassword(plainPassword);
         }
         finally
         {

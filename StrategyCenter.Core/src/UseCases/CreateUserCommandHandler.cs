@@ -31,8 +31,8 @@ internal sealed class CreateUserCommandHandler(
             return DomainErrors.User.InvalidRoleType().ToResult<UserEntity>();
         }
 
-        var isExist = await _unitOfWork.UserRepository.GetByIdAsync(userAccount.Value, cancellationToken);
-        if (isExist.HasValue)
+        var existingUser = await _unitOfWork.UserRepository.GetByIdAsync(userAccount.Value, cancellationToken);
+        if (existingUser.HasValue)
         {
             return DomainErrors.User.AccountAlreadyExists(userAccount.Value).ToResult<UserEntity>();
         }

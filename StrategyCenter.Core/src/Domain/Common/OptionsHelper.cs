@@ -78,10 +78,10 @@ public static class OptionsHelper
             throw new ArgumentException("Invalid option symbol");
         }
 
-        var order = (symbol.Value[2] != 'O') ? $"{'W'}{symbol.Value[2]}" : "";
+        var weekSuffix = (symbol.Value[2] != 'O') ? $"{'W'}{symbol.Value[2]}" : "";
         var contractMonth = ConvertContractMonth(symbol.Value[^2]);
         // Last character, then month, then any suffix, e.g. third char 'O' and ending "A4" give
         // "401".
-        return $"{symbol.Value[^1]}{contractMonth}{order}";
+        return $"{symbol.Value[^1]}{contractMonth}{weekSuffix}";
     }
 }

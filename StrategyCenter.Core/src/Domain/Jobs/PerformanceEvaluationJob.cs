@@ -71,8 +71,8 @@ public sealed class PerformanceEvaluationJob : IInvocable
             // MDD 低於回測兩倍
             var onlineDrawdownPass = Math.Abs(onlineOverview.MaxDrawdown) < Math.Abs(simulatedOverview.MaxDrawdown) * 2;
 
-            var recommemded = winLossRatioPass && drawdownPass && onlineDrawdownPass;
-            strategy.SetRecommended(recommemded);
+            var recommended = winLossRatioPass && drawdownPass && onlineDrawdownPass;
+            strategy.SetRecommended(recommended);
         }
 
         await _unitOfWork.CommitAsync();

@@ -86,13 +86,13 @@ public sealed class PositionSummary(IEnumerable<TransactionEntity> _transactions
             }
         }
 
-        var id = _bs == OrderBs.Buy ? totalQty : -totalQty;
+        var signedQty = _bs == OrderBs.Buy ? totalQty : -totalQty;
         // Weighted average price rounded to four places, e.g. lots 2@100 and 1@103 give 101; zero
         // when flat.
-        var ap = totalQty != 0 ? Math.Round(totalAmount / totalQty, 4) : 0;
+        var averagePrice = totalQty != 0 ? Math.Round(totalAmount / totalQty, 4) : 0;
 
         // A later transaction on the same day overwrites the earlier breakdown.
-        breakdowns[breakdownDate] = new Breakdown(id, ap);
+        breakdowns[breakdownDate] = new Breakdown(signedQty, averagePrice);
     }
 
     private void AddPosition(TransactionEntity transaction)

@@ -39,23 +39,23 @@ public sealed class Symbol : SingleValueObject<string>, IComparable
 	{
 		get
 		{
-			ProductType productCode = ProductType.FromSymbol(this);
-			if (productCode == ProductType.Futures)
+			ProductType productType = ProductType.FromSymbol(this);
+			if (productType == ProductType.Futures)
 			{
 				return SymbolRoot.From(
 					value: Value.Split("-")[0]
 				)
 					.Value;
 			}
-			else if (productCode == ProductType.Stock)
+			else if (productType == ProductType.Stock)
 			{
 				return SymbolRoot.Stock;
 			}
-			else if (productCode == ProductType.StockFutures)
+			else if (productType == ProductType.StockFutures)
 			{
 				return SymbolRoot.StockFutures;
 			}
-			else if (productCode == ProductType.Options || productCode == ProductType.CombinationOptions)
+			else if (productType == ProductType.Options || productType == ProductType.CombinationOptions)
 			{
 				return SymbolRoot.Options;
 			}

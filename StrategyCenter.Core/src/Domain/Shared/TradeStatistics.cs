@@ -196,11 +196,11 @@ public sealed class TradeStatistics
         // Trades are copied into a list sorted by close time because peaks, drawdowns and streaks
         // depend on order; the list also lets the count at the end avoid enumerating the source a
         // second time.
-        var tmpTradeList = new List<Trade>();
-        tmpTradeList.AddRange(trades.OrderBy(t => t.ClosePositionDatetime));
+        var sortedTrades = new List<Trade>();
+        sortedTrades.AddRange(trades.OrderBy(t => t.ClosePositionDatetime));
         
         // 以平倉時間，重新排序交易記錄
-        trades = tmpTradeList;
+        trades = sortedTrades;
         
         // An empty sequence leaves every statistic at zero and every datetime null.
         foreach (var trade in trades)

@@ -87,7 +87,7 @@ public sealed class ContractRollRuleService : IContractRollRuleService
         var instrument = instrumentOption.Value;
         // The prior EnableTrading value is saved so it can be restored after the roll, whatever
         // its earlier setting.
-        var tempEnableTrading = instrument.EnableTrading;
+        var originalEnableTrading = instrument.EnableTrading;
         instrument.SetEnableTrading(false);
 
         // Trading is disabled and the rule marked triggered in one commit before any position
@@ -113,12 +113,12 @@ public sealed class ContractRollRuleService : IContractRollRuleService
         }
    
         // 3. 恢復期商品 EnableTrading 設定
-        instrument.SetEnableTrading(tempEnableTrading);
+        instrument.SetEnableTrading(originalEnableTrading);
         _unitOfWork.InstrumentRepository.Update(instrument);
         await _unitOfWork.CommitAsync();
         
         _logger.LogInformation("轉倉執行完成，已將商品{SymbolRoot}交易功能恢復成{EnableTrading}",
-            instrument.Id.Value, tempEnableTrading);
+            instrument.Id.Value, originalEnableTrading);
         
         return result;
     }

@@ -130,23 +130,23 @@ public sealed class InstrumentService : IInstrumentService
             return Commission.From(0m).Value;
         }
 
-        var instrument = await GetBySymbolAsync(symbol, true, cancellationToken);
-        if (instrument.IsNull)
+        var instrumentMaybe = await GetBySymbolAsync(symbol, true, cancellationToken);
+        if (instrumentMaybe.IsNull)
         {
             return Commission.From(0m).Value;
         }
 
-        var detail = instrument.Value;
+        var instrument = instrumentMaybe.Value;
 
         // Stocks are charged by traded value; e.g. price 100, value 1000, qty 2 gives 85.5, which
         // rounds to 86. Other instruments pay their fixed per-unit commission times qty.
-        if (detail.Id == SymbolRoot.Stock)
+        if (instrument.Id == SymbolRoot.Stock)
         {
-            return Commission.From(decimal.Round(price * detail.BigPointValue * 0.0004275m * qty)).Value;
+            return Commission.From(decimal.Round(price * instrument.BigPointValue * 0.0004275m * qty)).Value;
         }
         else
         {
-            return Commission.From(decimal.Round(detail.Commission.Value * qty)).Value;
+            return Commission.From(decimal.Round(instrument.Commission.Value * qty)).Value;
         }
     }
 

@@ -63,7 +63,7 @@ public sealed class PortfolioService : IPortfolioService
 
         // Unrealized and realized rows for the same date are merged into one row whose daily net
         // is the sum of both sides.
-        var portfolio = unrealisedPnl.Concat(realisedPnl).GroupBy(x => x.Datetime, (datetime, portfolio) =>
+        var dailyPortfolios = unrealisedPnl.Concat(realisedPnl).GroupBy(x => x.Datetime, (datetime, portfolio) =>
         {
             // The cumulative fields are left at zero here and filled in by the ordered pass below.
             return PortfolioEntity.Create(strategyId, datetime, 0, 0, 0, portfolio.Sum(x => x.DailyUnrealizedPnl), portfolio.Sum(x => x.DailyRealizedPnl), portfolio.Sum(x => x.DailyUnrealizedPnl) + portfolio.Sum(x => x.DailyRealizedPnl));
@@ -74,7 +74,7 @@ public sealed class PortfolioService : IPortfolioService
         // basePnl is mutated inside the Select, so the running realized total depends on the days
         // being ordered first; because the query is deferred, each enumeration of the returned
         // sequence adds the daily realized amounts onto the value left by the previous pass.
-        return portfolio.OrderBy(r => r.Datetime).Select(x => PortfolioEntity.Create(x.StrategyId, x.Datetime, x.DailyUnrealizedPnl, basePnl += x.DailyRealizedPnl, x.DailyUnrealizedPnl + basePnl,
+        return dailyPortfolios.OrderBy(r => r.Datetime).Select(x => PortfolioEntity.Create(x.StrategyId, x.Datetime, x.DailyUnrealizedPnl, basePnl += x.DailyRealizedPnl, x.DailyUnrealizedPnl + basePnl,
                                                                                      x.DailyUnrealizedPnl, x.DailyRealizedPnl, x.DailyNetPnl));
     }
 

@@ -165,7 +165,7 @@ public sealed class PositionChangeLogService : IPositionChangeLogService
         
         
         
-        // The new log reuses the last log's id when one exists; otherwise the default id is used.
+        // The new log links to the last log's id when one exists; otherwise to the default id.
         var positionChangeLog = PositionChangeLogEntity.Create(existsLogOption.HasValue ? existsLogOption.Value.Id : PositionChangeLogId.Default(), strategyId, symbol, currentPosition, nextPosition, price, positionChanged);
 
         return new PositionChangeResult(positionChangeLog, null);

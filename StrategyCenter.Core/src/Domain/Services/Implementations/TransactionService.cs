@@ -343,7 +343,7 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
             // strategy has no archived transaction, numbering starts at 1.
             var groupId = Math.Max(lastArchivedTransaction?.ArchivedGroupId ?? 0, 0) + 1;
 
-            var tuples = await _unitOfWork.TransactionRepository.GetQueryable()
+            var unarchivedTransactions = await _unitOfWork.TransactionRepository.GetQueryable()
                 .Where(t => t.StrategyId == strategyId && t.ArchivedGroupId == -1 && t.Symbol == symbol && t.Id <= transactionId && t.Simulated == false)
                 .Select(t => new
                 {
@@ -369,7 +369,7 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
                 position = Position.From(0);
             }
 
-            foreach (var t in tuples)
+            foreach (var t in unarchivedTransactions)
             {
                 positionSign = t.Bs.PositionSign;
                 // The sign comes from the side, so Qty is expected to be unsigned.

@@ -40,8 +40,8 @@ internal sealed class ListEventLogsQueryHandler(
             datetimeLte: DateTimeWrapper.HandleDatetimeLte(query.DatetimeLte),
             sortOrder: query.SortOrder);
 
-        var query_ = new PaginationQuery(query.Page, query.PageSize);
+        var paginationQuery = new PaginationQuery(query.Page, query.PageSize);
 
-        return await _unitOfWork.EventLogRepository.GetPaginationResultAsync(specification, query_, cancellationToken).ToResult();
+        return await _unitOfWork.EventLogRepository.GetPaginationResultAsync(specification, paginationQuery, cancellationToken).ToResult();
     }
 }

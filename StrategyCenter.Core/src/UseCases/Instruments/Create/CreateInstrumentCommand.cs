@@ -50,8 +50,8 @@ internal sealed class CreateInstrumentCommandHandler : ICommandHandler<CreateIns
         }
 
         //Check Instrument Id is exists
-        var sbExists = await _unitOfWork.InstrumentRepository.AnyAsync(i => i.Id == symbolRoot.Value, cancellationToken);
-        if (sbExists)
+        var instrumentExists = await _unitOfWork.InstrumentRepository.AnyAsync(i => i.Id == symbolRoot.Value, cancellationToken);
+        if (instrumentExists)
         {
             return DomainErrors.Instrument.InstrumentAlreadyExists(symbolRoot.Value).ToResult<InstrumentEntity>();
         }
@@ -64,8 +64,8 @@ internal sealed class CreateInstrumentCommandHandler : ICommandHandler<CreateIns
 
         // The schedule must already exist; this handler never creates market hours, so an unknown
         // name fails the request.
-        var mhExists = await _unitOfWork.MarketHoursRepository.AnyAsync(mh => mh.Id == marketHoursName.Value, cancellationToken);
-        if (!mhExists)
+        var marketHoursExists = await _unitOfWork.MarketHoursRepository.AnyAsync(mh => mh.Id == marketHoursName.Value, cancellationToken);
+        if (!marketHoursExists)
         {
             return DomainErrors.Instrument.NotFoundMarketHours(marketHoursName.Value).ToResult<InstrumentEntity>();
         }

@@ -18,34 +18,34 @@ internal sealed class CreateMarketHoursCommandHandler(IUnitOfWork _unitOfWork)
         CancellationToken cancellationToken)
     {
         // 1 Validate command input.
-        var errorOrmarketHoursName = MarketHoursName.From(command.Name);
-        if (errorOrmarketHoursName.HasError)
+        var errorOrMarketHoursName = MarketHoursName.From(command.Name);
+        if (errorOrMarketHoursName.HasError)
         {
-            return errorOrmarketHoursName.Errors.First().ToResult<MarketHoursEntity>();
+            return errorOrMarketHoursName.Errors.First().ToResult<MarketHoursEntity>();
         }
 
         // 2 Check uniqueness: ensure no MarketHours with same name exists.
         var exists = await _unitOfWork.MarketHoursRepository
-            .AnyAsync(mh => mh.Id == errorOrmarketHoursName.Value, cancellationToken);
+            .AnyAsync(mh => mh.Id == errorOrMarketHoursName.Value, cancellationToken);
 
         if (exists)
         {
             return DomainErrors.Instrument
-                .MarketHoursAlreadyExists(errorOrmarketHoursName.Value)
+                .MarketHoursAlreadyExists(errorOrMarketHoursName.Value)
                 .ToResult<MarketHoursEntity>();
         }
 
         // 3 Validate Timezone VO.
-        var errorOrtimezone = Domain.Entities.Instruments.Timezone.From(command.Timezone);
-        if (errorOrtimezone.HasError)
+        var errorOrTimezone = Domain.Entities.Instruments.Timezone.From(command.Timezone);
+        if (errorOrTimezone.HasError)
         {
-            return errorOrtimezone.Errors.First().ToResult<MarketHoursEntity>();
+            return errorOrTimezone.Errors.First().ToResult<MarketHoursEntity>();
         }
 
         // 4 Create the MarketHoursEntity.
         var entity = MarketHoursEntity.Create(
-            errorOrmarketHoursName.Value,
-            errorOrtimezone.Value,
+            errorOrMarketHoursName.Value,
+            errorOrTimezone.Value,
             command.TradingSessions);
 
         // 5 Add to repository.

@@ -21,10 +21,6 @@ internal sealed class RestoreBetamatrixOrdersCommandHandler(
  IInstrumentService _instrumentService)
  : ICommandHandler<RestoreBetamatrixOrdersCommand, Result<bool>>
 {
- private IUnitOfWork _uow = _unitOfWork;
- private IStrategyService _sService = _strategyService;
- private ITransactionService _tService = _transactionService;
- private IInstrumentService _iService = _instrumentService;
  private sealed record BetaMatrixOrder(int Position, object Price, string Createtime);
  private sealed record Body(string Idx, List<BetaMatrixOrder> Record);
  private sealed record Header(bool Status);
@@ -41,7 +37,7 @@ internal sealed class RestoreBetamatrixOrdersCommandHandler(
  {
   var strategyId = StrategyId.From(command.StrategyId);
   // Access is checked as the administrator account, not as the caller.
-  Maybe<StrategyEntity> strategy = await _sService.VerifyPermissionAndGetAsync(strategyId, UserAccount.Administrator, true, cancellationToken);
+  Maybe<StrategyEntity> strategy = await _strategyService.VerifyPermissionAndGetAsync(strategyId, UserAccount.Administrator, true, cancellationToken);
   if (strategy.IsNull)
   {
    return DomainErrors.Strategy.NotFoundStrategy(strategyId).ToResult<bool>();
@@ -49,8 +45,8 @@ internal sealed class RestoreBetamatrixOrdersCommandHandler(
 
   // Restoring is refused once any order exists for the strategy, so a second run cannot add the
   // same history again.
-  bool existed = await _uow.InternalOrderRepository.AnyAsync(o => o.StrategyId == strategyId, cancellationToken);
-  if (existed)
+  bool hasOrders = await _unitOfWork.InternalOrderRepository.AnyAsync(o => o.StrategyId == strategyId, cancellationToken);
+  if (hasOrders)
   {
    return DomainErrors.Order.RecordAlreadyExists(strategyId).ToResult<bool>();
   }
@@ -61,7 +57,7 @@ internal sealed class RestoreBetamatrixOrdersCommandHandler(
    return symbol.Errors.First().ToResult<bool>();
   }
 
-  var instrument = await _iService.GetBySymbolAsync(symbol.Value, true, cancellationToken);
+  var instrument = await _instrumentService.GetBySymbolAsync(symbol.Value, true, cancellationToken);
   if (instrument.IsNull)
   {
    return DomainErrors.Instrument.NotFoundInstrument(symbol.Value.Root).ToResult<bool>();
@@ -76,13 +72,13 @@ internal sealed class RestoreBetamatrixOrdersCommandHandler(
 
   HttpClient httpClient = new();
   string apiUrl = $"{ConfigurationHelper.Config["BetamatrixApi"]}/RestfulApi/index.php/StrategyDetail/{command.BetamatrixStrategyId}";
-  HttpResponseMessage respon = await httpClient.GetAsync(apiUrl, cancellationToken);
-  if (!respon.IsSuccessStatusCode)
+  HttpResponseMessage response = await httpClient.GetAsync(apiUrl, cancellationToken);
+  if (!response.IsSuccessStatusCode)
   {
    return Error.Unavailable($"無法從Betamatrix取得歷史交易紀錄 {apiUrl}").ToResult<bool>();
   }
 
-  var content = await respon.Content.ReadAsStringAsync(cancellationToken);
+  var content = await response.Content.ReadAsStringAsync(cancellationToken);
   var deserialized = JsonSerializer.Deserialize<Root>(content, options);
   if (deserialized is null)
   {
@@ -94,9 +90,9 @@ internal sealed class RestoreBetamatrixOrdersCommandHandler(
   var orders = BetaMatrixConvertToInternalOrders(rawOrders, strategyId, symbol.Value);
   // Orders are inserted before transactions are derived from them, and a failure between the two
   // inserts leaves orders with no transactions.
-  await _uow.InternalOrderRepository.BulkInsert(orders);
-  var transactions = await _tService.CreateFromSimulatedInternalOrders(orders, command.OnlineDatetime, cancellationToken);
-  await _uow.TransactionRepository.BulkInsert(transactions);
+  await _unitOfWork.InternalOrderRepository.BulkInsert(orders);
+  var transactions = await _transactionService.CreateFromSimulatedInternalOrders(orders, command.OnlineDatetime, cancellationToken);
+  await _unitOfWork.TransactionRepository.BulkInsert(transactions);
 
   return true.ToResult();
  }
@@ -117,7 +113,7 @@ internal sealed class RestoreBetamatrixOrdersCommandHandler(
    // one. Example: positions 2, -1, 0 give buy 2, sell 3, buy 1.
    var drift = order.Position - currentPosition;
 
-    var o = InternalOrderEntity.CreateSimulatedOrder(
+    var internalOrder = InternalOrderEntity.CreateSimulatedOrder(
      strategyId,
      symbol,
      decimal.Parse(order.Price.ToString()),
@@ -126,7 +122,7 @@ internal sealed class RestoreBetamatrixOrdersCommandHandler(
      DateTimeWrapper.StringToTaiwanTimezoneDateTime(order.Createtime, "yyyy-MM-dd HH:mm:ss")
     );
 
-   result.Add(o);
+   result.Add(internalOrder);
 
    // Tracks the position reached after this order, as the base for the next change.
    currentPosition = order.Position;

@@ -38,20 +38,20 @@ internal sealed class RestoreMdbsOrdersCommandHandler(
         var strategyId = StrategyId.From(command.StrategyId);
 
         // 1. Check strategy exists
-        var verifyStrategyExistedResult = await _strategyService
+        var strategyMaybe = await _strategyService
             .VerifyPermissionAndGetAsync(strategyId, UserAccount.Administrator, true, cancellationToken);
 
-        if (verifyStrategyExistedResult.IsNull)
+        if (strategyMaybe.IsNull)
             return DomainErrors.Strategy.NotFoundStrategy(strategyId).ToResult<bool>();
 
-        var strategy = verifyStrategyExistedResult.Value;
+        var strategy = strategyMaybe.Value;
 
         // 2. Check upload only once
-        var isOnlyOnce = !(await _unitOfWork.InternalOrderRepository.AnyAsync(
+        var hasNoOrders = !(await _unitOfWork.InternalOrderRepository.AnyAsync(
             o => o.StrategyId == strategyId,
             cancellationToken));
 
-        if (!isOnlyOnce)
+        if (!hasNoOrders)
             return DomainErrors.Order.RecordAlreadyExists(strategyId).ToResult<bool>();
 
         if (command.Orders.Count == 0)
@@ -89,10 +89,10 @@ internal sealed class RestoreMdbsOrdersCommandHandler(
         }
 
         // 7. Calculate PnL
-        var pnlResult = await _portfolioService.CalculateDailyPnlAsync(
+        var portfolios = await _portfolioService.CalculateDailyPnlAsync(
             strategyId, cancellationToken: cancellationToken);
 
-        await _unitOfWork.PortfolioRepository.UpsertRange(pnlResult);
+        await _unitOfWork.PortfolioRepository.UpsertRange(portfolios);
 
         // 8. Generate performance overview
         var overview = await _performanceOverviewService.GenerateOverviewAsync(strategy, cancellationToken);

@@ -48,14 +48,14 @@ internal sealed class CreateOrderCommandHandler : ICommandHandler<CreateOrderCom
     public async Task<Result<OrderEntity>> Handle(CreateOrderCommand command, CancellationToken cancellationToken)
     {
         var strategyId = StrategyId.From(command.StrategyId);
-        var r1 = UserAccount.From(command.Account);
+        var accountResult = UserAccount.From(command.Account);
 
-        if (r1.HasError)
-            return r1.Errors.First().ToResult<OrderEntity>();
+        if (accountResult.HasError)
+            return accountResult.Errors.First().ToResult<OrderEntity>();
 
         // A strategy the user may not access is reported the same as one that does not exist.
         var strategyMaybe = await _strategyService
-                .VerifyPermissionAndGetAsync(strategyId, r1.Value, false, cancellationToken);
+                .VerifyPermissionAndGetAsync(strategyId, accountResult.Value, false, cancellationToken);
 
         if (strategyMaybe.IsNull)
             return DomainErrors.Strategy.NotFoundStrategy(strategyId).ToResult<OrderEntity>();
@@ -66,18 +66,18 @@ internal sealed class CreateOrderCommandHandler : ICommandHandler<CreateOrderCom
         if (!strategy.EnableUpload)
             return DomainErrors.Strategy.UploadDisable(strategyId).ToResult<OrderEntity>();
 
-        var r2 = Symbol.From(command.Symbol);
-        if (r2.HasError)
-            return r2.Errors.First().ToResult<OrderEntity>();
-        var symbol = r2.Value;
+        var symbolResult = Symbol.From(command.Symbol);
+        if (symbolResult.HasError)
+            return symbolResult.Errors.First().ToResult<OrderEntity>();
+        var symbol = symbolResult.Value;
 
         // Combination option symbols must parse as a combination; the parsed value is dropped and
         // Buy is used only to run that check.
         if (ProductType.FromSymbol(symbol) == ProductType.CombinationOptions)
         {
-          var r3 = CombinationOption.From(symbol, OrderBs.Buy);
-          if (r3.HasError)
-            return r3.Errors.First().ToResult<OrderEntity>();
+          var combinationResult = CombinationOption.From(symbol, OrderBs.Buy);
+          if (combinationResult.HasError)
+            return combinationResult.Errors.First().ToResult<OrderEntity>();
         }
 
         var orderBsMaybe = OrderBs.FromName(command.Bs, true);
@@ -92,8 +92,8 @@ internal sealed class CreateOrderCommandHandler : ICommandHandler<CreateOrderCom
         if (orderTypeMaybe.IsNull)
             return DomainErrors.Order.InvalidOrderType().ToResult<OrderEntity>();
 
-        var timeInForceMadby = TimeInForce.FromName(command.TimeInForce, true);
-        if (timeInForceMadby.IsNull)
+        var timeInForceMaybe = TimeInForce.FromName(command.TimeInForce, true);
+        if (timeInForceMaybe.IsNull)
             return DomainErrors.Order.InvalidTimeInForce().ToResult<OrderEntity>();
 
         var order = OrderEntity.Create(
@@ -104,7 +104,7 @@ internal sealed class CreateOrderCommandHandler : ICommandHandler<CreateOrderCom
                 orderBsMaybe.Value,
                 positionTypeMaybe.Value,
                 orderTypeMaybe.Value,
-                timeInForceMadby.Value);
+                timeInForceMaybe.Value);
 
         // Returns the same order, possibly with a status set; the first failing check wins and
         // later checks are skipped.

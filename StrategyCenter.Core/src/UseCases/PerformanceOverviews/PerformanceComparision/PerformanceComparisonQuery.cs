@@ -96,8 +96,8 @@ internal sealed class PerformanceComparisonQueryHandler
         var onlineStats = TradeStatistics.FromPerformanceOverview(maybeOnlineOverview.Value);
         // The difference is online minus simulated, so positive values mean live results ran ahead
         // of the simulation.
-        var monthlyProfitDiff = onlineStats - simulatedStats;
+        var statisticsDiff = onlineStats - simulatedStats;
 
-        return new PerformanceComparison(simulatedStats, onlineStats, monthlyProfitDiff).ToResult();
+        return new PerformanceComparison(simulatedStats, onlineStats, statisticsDiff).ToResult();
     }
 }

@@ -145,11 +145,11 @@ public sealed class ListStrategiesPortfolioQueryHandler(IUnitOfWork _unitOfWork,
         PortfolioEntity? previousPortfolio = null;
 
         // ToDictionary throws if a strategy has two rows with the same Datetime.
-        Dictionary<DateTime, PortfolioEntity> dict = portfolios.ToDictionary(p => p.Datetime, p => p);
+        Dictionary<DateTime, PortfolioEntity> portfoliosByDate = portfolios.ToDictionary(p => p.Datetime, p => p);
 
         foreach (var dt in datetimes)
         {
-            if (!dict.TryGetValue(dt, out var portfolio) && previousPortfolio != null)
+            if (!portfoliosByDate.TryGetValue(dt, out var portfolio) && previousPortfolio != null)
             {
                 // Padding row: realized and net pnl carry over the previous NetPnl, and the daily
                 // values are zero, so the running totals stay flat on days with no data.

@@ -37,29 +37,29 @@ internal sealed class CreatePositionChangeLogCommandHandler(IStrategyService _st
         }
 
         // Verify trading permission.
-        Maybe<StrategyEntity> hasPermission = await _strategyService.VerifyPermissionAndGetAsync(strategyId, userAccount.Value, false, cancellationToken);
+        Maybe<StrategyEntity> strategyMaybe = await _strategyService.VerifyPermissionAndGetAsync(strategyId, userAccount.Value, false, cancellationToken);
         // The permission check is called with false for read permission, so it checks for trading
         // permission.
-        if (hasPermission.IsNull)
+        if (strategyMaybe.IsNull)
         {
             return new(null, DomainErrors.Strategy.NotFoundStrategy(strategyId));
         }
 
-        StrategyEntity strategy = hasPermission.Value;
+        StrategyEntity strategy = strategyMaybe.Value;
         if (!strategy.EnableUpload)
         {
             return new(null, DomainErrors.Strategy.UploadDisable(strategyId));
         }
 
         // Verify user.
-        Maybe<UserEntity?> hasUser = await _unitOfWork.UserRepository.GetByIdAsync(userAccount.Value, cancellationToken);
+        Maybe<UserEntity?> userMaybe = await _unitOfWork.UserRepository.GetByIdAsync(userAccount.Value, cancellationToken);
         // Upload must be enabled for both the strategy and the user account. Either switch alone
         // blocks the change.
-        if (hasUser.IsNull)
+        if (userMaybe.IsNull)
         {
             return new(null, DomainErrors.User.NotFoundAccount(userAccount.Value));
         }
-        if (!hasUser.Value!.EnableUpload)
+        if (!userMaybe.Value!.EnableUpload)
         {
             return new(null, DomainErrors.User.UploadDisable(userAccount.Value));
         }
@@ -75,13 +75,13 @@ internal sealed class CreatePositionChangeLogCommandHandler(IStrategyService _st
 
         // The instrument is looked up by the symbol as given, before any continuous contract is
         // resolved.
-        Maybe<InstrumentEntity?> hasInstrument = await _instrumentService.GetBySymbolAsync(symbol, false, cancellationToken);
-        if (hasInstrument.IsNull)
+        Maybe<InstrumentEntity?> instrumentMaybe = await _instrumentService.GetBySymbolAsync(symbol, false, cancellationToken);
+        if (instrumentMaybe.IsNull)
         {
             return new(null, DomainErrors.Instrument.NotFoundInstrument(symbol.Root));
         }
 
-        InstrumentEntity instrument = hasInstrument.Value!;
+        InstrumentEntity instrument = instrumentMaybe.Value!;
         if (!instrument.EnableTrading)
         {
             return new(null, DomainErrors.Instrument.TradingDisable(symbol.Root));
@@ -92,10 +92,10 @@ internal sealed class CreatePositionChangeLogCommandHandler(IStrategyService _st
         {
             // A combination option symbol is accepted only if it parses as a buy. The parsed value
             // is used only for this check.
-            ErrorOr<CombinationOption> call = CombinationOption.From(symbol, OrderBs.Buy);
-            if (call.HasError)
+            ErrorOr<CombinationOption> combinationOption = CombinationOption.From(symbol, OrderBs.Buy);
+            if (combinationOption.HasError)
             {
-                return new(null, call.Errors.First());
+                return new(null, combinationOption.Errors.First());
             }
         }
 

@@ -36,10 +36,10 @@ internal sealed class ListPositionChangeLogsQueryHandler(IUnitOfWork _unitOfWork
         }
 
         // Verify strategy permission.
-        Maybe<StrategyEntity> hasPermission = await _strategyService.VerifyPermissionAndGetAsync(strategyId, userAccount.Value, query.HasReadPermission, cancellationToken);
+        Maybe<StrategyEntity> strategyMaybe = await _strategyService.VerifyPermissionAndGetAsync(strategyId, userAccount.Value, query.HasReadPermission, cancellationToken);
         // A failed permission check is reported as not found, so the caller cannot tell a missing
         // strategy from a denied one.
-        if (hasPermission.IsNull)
+        if (strategyMaybe.IsNull)
         {
             // An empty or whitespace symbol means no symbol filter. A symbol that fails to parse
             // also becomes null through ValueOrDefault, so the results are not filtered by symbol.

@@ -20,8 +20,8 @@ internal sealed class StrategyCreatedEventHandler(IUnitOfWork _unitOfWork, IPerf
     [AllowAnonymous]
     public async Task Handle(StrategyCreatedEvent domainEvent, CancellationToken cancellationToken)
     {
-        var overvies = await _performanceOverviewService.GenerateOverviewAsync(domainEvent.Strategy, cancellationToken);
+        var overviews = await _performanceOverviewService.GenerateOverviewAsync(domainEvent.Strategy, cancellationToken);
 
-        await _unitOfWork.PerformanceOverviewRepository.UpsertRange(overvies);
+        await _unitOfWork.PerformanceOverviewRepository.UpsertRange(overviews);
     }
 }

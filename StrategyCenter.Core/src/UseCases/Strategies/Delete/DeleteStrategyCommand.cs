@@ -34,13 +34,13 @@ public sealed class DeleteStrategyCommandHandler : ICommandHandler<DeleteStrateg
 	[AllowAnonymous]
 	public async Task<Result<StrategyEntity>> Handle(DeleteStrategyCommand command, CancellationToken cancellationToken)
 	{
-		var validateAccount = UserAccount.From(command.Account);
-		if (validateAccount.HasError)
+		var accountResult = UserAccount.From(command.Account);
+		if (accountResult.HasError)
 		{
-			return validateAccount.Errors.First().ToResult<StrategyEntity>();
+			return accountResult.Errors.First().ToResult<StrategyEntity>();
 		}
 		var strategyId = Domain.StrategyId.From(command.StrategyId);
-		var strategy = await _strategyService.VerifyPermissionAndGetAsync(strategyId, validateAccount.Value, command.HasWritePermission, cancellationToken);
+		var strategy = await _strategyService.VerifyPermissionAndGetAsync(strategyId, accountResult.Value, command.HasWritePermission, cancellationToken);
 		if (strategy.IsNull)
 			return DomainErrors.Strategy.NotFoundStrategy(strategyId).ToResult<StrategyEntity>();
 

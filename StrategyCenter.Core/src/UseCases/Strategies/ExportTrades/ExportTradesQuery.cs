@@ -37,13 +37,13 @@ internal sealed class ExportTradesQueryHandler : IQueryHandler<ExportTradesQuery
 	[AllowAnonymous]
 	public async Task<Result<IEnumerable<Trade>>> Handle(ExportTradesQuery query, CancellationToken cancellationToken)
 	{
-		var validateAccount = UserAccount.From(query.Account);
-		if (validateAccount.HasError)
+		var accountResult = UserAccount.From(query.Account);
+		if (accountResult.HasError)
 		{
-			return validateAccount.Errors.First().ToResult<IEnumerable<Trade>>();
+			return accountResult.Errors.First().ToResult<IEnumerable<Trade>>();
 		}
 		var strategyId = Domain.StrategyId.From(query.StrategyId);
-		var strategy = await _strategyService.VerifyPermissionAndGetAsync(strategyId, validateAccount.Value, query.HasReadPermission, cancellationToken);
+		var strategy = await _strategyService.VerifyPermissionAndGetAsync(strategyId, accountResult.Value, query.HasReadPermission, cancellationToken);
 		if (strategy.IsNull)
 			return DomainErrors.Strategy.NotFoundStrategy(strategyId).ToResult<IEnumerable<Trade>>();
 

@@ -29,16 +29,16 @@ public sealed class GetStrategyQueryHandler : IQueryHandler<GetStrategyQuery, Re
     [AllowAnonymous]
     public async Task<Result<StrategyEntity>> Handle(GetStrategyQuery query, CancellationToken cancellationToken)
     {
-        var accountMaybe = UserAccount.From(query.Account);
+        var accountResult = UserAccount.From(query.Account);
 
         var strategyId = StrategyId.From(query.StrategyId);
-        if (accountMaybe.HasError)
+        if (accountResult.HasError)
         {
-            return accountMaybe.Errors.First().ToResult<StrategyEntity>();
+            return accountResult.Errors.First().ToResult<StrategyEntity>();
         }
 
         // A null strategy from the check gives the same not-found error as the position list.
-        var strategyMaybe = await _strategyService.VerifyPermissionAndGetAsync(strategyId, accountMaybe.Value, query.HasReadPermission, cancellationToken);
+        var strategyMaybe = await _strategyService.VerifyPermissionAndGetAsync(strategyId, accountResult.Value, query.HasReadPermission, cancellationToken);
         if (strategyMaybe.IsNull)
         {
             return DomainErrors.Strategy.NotFoundStrategy(strategyId).ToResult<StrategyEntity>();

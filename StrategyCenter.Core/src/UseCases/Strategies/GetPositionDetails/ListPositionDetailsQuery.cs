@@ -32,16 +32,16 @@ internal sealed class ListPositionDetailsQueryHandler : IQueryHandler<ListPositi
     [AllowAnonymous]
     public async Task<Result<PaginationResult<PositionDetail>>> Handle(ListPositionDetailsQuery query, CancellationToken cancellationToken)
     {
-        var accountMaybe = UserAccount.From(query.Account);
-        if (accountMaybe.HasError)
+        var accountResult = UserAccount.From(query.Account);
+        if (accountResult.HasError)
         {
-            return accountMaybe.Errors.First().ToResult<PaginationResult<PositionDetail>>();
+            return accountResult.Errors.First().ToResult<PaginationResult<PositionDetail>>();
         }
 
         var strategyId = StrategyId.From(query.StrategyId);
 
         // A null result from the permission check is reported as not found, whatever the cause.
-        var strategyMaybe = await _strategyService.VerifyPermissionAndGetAsync(strategyId, accountMaybe.Value, query.HasReadPermission, cancellationToken);
+        var strategyMaybe = await _strategyService.VerifyPermissionAndGetAsync(strategyId, accountResult.Value, query.HasReadPermission, cancellationToken);
         if (strategyMaybe.IsNull)
         {
             return DomainErrors.Strategy.NotFoundStrategy(strategyId).ToResult<PaginationResult<PositionDetail>>();

@@ -24,15 +24,15 @@ public sealed class UpdateStrategyCommandHandler(IUnitOfWork _unitOfWork, IStrat
 	[AllowAnonymous]
 	public async Task<Result<StrategyEntity>> Handle(UpdateStrategyCommand command, CancellationToken cancellationToken)
 	{
-		ErrorOr<UserAccount> user = UserAccount.From(command.Account);
-		if (user.HasError)
-			return user.Errors.First().ToResult<StrategyEntity>();
+		ErrorOr<UserAccount> userAccount = UserAccount.From(command.Account);
+		if (userAccount.HasError)
+			return userAccount.Errors.First().ToResult<StrategyEntity>();
 
 		StrategyId strategyId = StrategyId.From(command.StrategyId);
 
 		// A null result stands for both an unknown id and a failed permission check, so the caller
 		// gets the same not-found error either way.
-		Maybe<StrategyEntity> strategyMaybe = await _strategyService.VerifyPermissionAndGetAsync(strategyId, user.Value, command.HasWritePermission, cancellationToken);
+		Maybe<StrategyEntity> strategyMaybe = await _strategyService.VerifyPermissionAndGetAsync(strategyId, userAccount.Value, command.HasWritePermission, cancellationToken);
 		if (strategyMaybe.IsNull)
 			return DomainErrors.Strategy.NotFoundStrategy(strategyId).ToResult<StrategyEntity>();
 

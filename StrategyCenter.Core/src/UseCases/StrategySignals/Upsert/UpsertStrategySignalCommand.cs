@@ -26,9 +26,8 @@ public sealed class UpsertStrategySignalCommandHandler : ICommandHandler<UpsertS
     [AllowAnonymous]
     public async Task<Result<StrategySignalEntity>> Handle(UpsertStrategySignalCommand command, CancellationToken cancellationToken)
     {
-        // Only the symbol's errors are checked; the StrategyId result is passed to Create as it
-        // is, without its error state being inspected.
-        var strategyIdErrorOr = StrategyId.From(command.StrategyId);
+        // Only the symbol can fail validation; StrategyId.From always gives an id.
+        var strategyId = StrategyId.From(command.StrategyId);
         var symbolErrorOr = Symbol.From(command.Symbol);
 
         if (symbolErrorOr.HasError)
@@ -37,7 +36,7 @@ public sealed class UpsertStrategySignalCommandHandler : ICommandHandler<UpsertS
         var symbol = symbolErrorOr.Value;
 
         var item = StrategySignalEntity.Create(
-            strategyIdErrorOr,
+            strategyId,
             symbol,
             command.Price,
             command.Position,
