@@ -69,8 +69,8 @@ app.Services.UseScheduler(scheduler =>
 var requestTypes = typeof(ICommand<>).Assembly.GetTypes()
     .Where(type => type.IsClass && type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IRequest<>)))
     .ToDictionary(type => type.Name, StringComparer.OrdinalIgnoreCase);
-var requestJson = Configure(new JsonSerializerOptions(JsonSerializerDefaults.Web));
-requestJson.Converters.Add(new UtcDateTimeConverter());
+var jsonOptions = Configure(new JsonSerializerOptions(JsonSerializerDefaults.Web));
+jsonOptions.Converters.Add(new UtcDateTimeConverter());
 
 app.MapPost("/api/{requestName}", async (string requestName, HttpRequest http, ISender sender, IJwtAuthenticator authenticator, CancellationToken cancellationToken) =>
 {
@@ -93,8 +93,8 @@ app.MapPost("/api/{requestName}", async (string requestName, HttpRequest http, I
     }
 
     object? request = requestType == typeof(ImportTransactionsCommand)
-        ? ToImportCommand(body, requestJson)
-        : body.Deserialize(requestType, requestJson);
+        ? ToImportCommand(body, jsonOptions)
+        : body.Deserialize(requestType, jsonOptions);
     if (request is IResult invalid)
         return invalid;
 
@@ -133,23 +133,23 @@ static IResult ToHttpResult(object? response)
 }
 
 // The import's orders come as rows { symbol, price, qty (+ buy, - sell), datetime }.
-static object ToImportCommand(JsonObject body, JsonSerializerOptions json)
+static object ToImportCommand(JsonObject body, JsonSerializerOptions jsonOptions)
 {
     var rowsKey = body.Select(property => property.Key)
         .FirstOrDefault(key => key.Equals(nameof(ImportTransactionsCommand.InternalOrders), StringComparison.OrdinalIgnoreCase));
-    var rows = rowsKey is null ? [] : body[rowsKey].Deserialize<List<SimulatedInternalOrder>>(json) ?? [];
+    var rows = rowsKey is null ? [] : body[rowsKey].Deserialize<List<SimulatedInternalOrder>>(jsonOptions) ?? [];
     if (rowsKey is not null)
         body.Remove(rowsKey);
 
-    var command = body.Deserialize<ImportTransactionsCommand>(json)!;
+    var command = body.Deserialize<ImportTransactionsCommand>(jsonOptions)!;
     var strategyId = StrategyId.From(command.StrategyId);
     var orders = new List<InternalOrderEntity>();
     foreach (var row in rows)
     {
-        var symbol = Symbol.From(row.Symbol);
-        if (symbol.HasError)
-            return Results.BadRequest(new { symbol.Errors[0].Message });
-        orders.Add(InternalOrderEntity.CreateSimulatedOrder(strategyId, symbol.Value, row.Price, row.Qty, row.Qty > 0 ? OrderBs.Buy : OrderBs.Sell, row.Datetime));
+        var symbolResult = Symbol.From(row.Symbol);
+        if (symbolResult.HasError)
+            return Results.BadRequest(new { symbolResult.Errors[0].Message });
+        orders.Add(InternalOrderEntity.CreateSimulatedOrder(strategyId, symbolResult.Value, row.Price, row.Qty, row.Qty > 0 ? OrderBs.Buy : OrderBs.Sell, row.Datetime));
     }
 
     return command with { InternalOrders = orders };

@@ -44,7 +44,7 @@ app.MapGet("/history", (string symbol, string? resolution, long? from, long? to,
 app.MapGet("/api/market_info/settlement_price", (string? date, Store s) =>
 {
     date ??= DateTime.UtcNow.ToString("yyyy-MM-dd");
-    var rows = (s.Section("settlements").GetValueOrDefault(date) as JsonArray)?.Deserialize<Settlement[]>(Store.Json) ?? [];
+    var rows = (s.Section("settlements").GetValueOrDefault(date) as JsonArray)?.Deserialize<Settlement[]>(Store.JsonOptions) ?? [];
     return rows.Select(r => r with { date = r.date ?? date });
 });
 
@@ -94,7 +94,7 @@ sealed class QuoteHub(Store store) : Hub
 
 sealed class Store(IConfiguration config, IHostEnvironment env)
 {
-    public static readonly JsonSerializerOptions Json = new() { NumberHandling = JsonNumberHandling.AllowReadingFromString };
+    public static readonly JsonSerializerOptions JsonOptions = new() { NumberHandling = JsonNumberHandling.AllowReadingFromString };
     static readonly JsonDocumentOptions FileOptions = new() { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
     readonly Lock _lock = new();
     readonly Dictionary<string, JsonObject> _posted = new();

@@ -32,8 +32,8 @@ public sealed class JwtProvider : IJwtProvider
             var roleString = item.Value ?? string.Empty;
             // The role name is matched case-insensitively, but the original string is stored
             // unchanged.
-            var maybe = Enumeration<RoleTypeEnum, int>.FromName(roleString, true);
-            if (maybe.HasValue)
+            var roleType = Enumeration<RoleTypeEnum, int>.FromName(roleString, true);
+            if (roleType.HasValue)
             {
                 // A repeated key overwrites the earlier entry, so the last one wins.
                 _hardCodeTokenInfo[key] = new TokenInfo(key, roleString);
@@ -80,7 +80,7 @@ public sealed class JwtProvider : IJwtProvider
             new Claim("readableStrategies", string.Join(",", readableStrategies))
         };
 
-        var claimIdentities = new ClaimsIdentity(claims);
+        var claimsIdentity = new ClaimsIdentity(claims);
         var securityKey = new SymmetricSecurityKey(System.Text.Encoding.UTF8.GetBytes(signKey));
         // Signs with HMAC-SHA256 over the UTF-8 bytes of the sign key, the same bytes
         // JwtAuthenticator verifies with.
@@ -89,7 +89,7 @@ public sealed class JwtProvider : IJwtProvider
         var tokenDescriptor = new SecurityTokenDescriptor
         {
             Issuer = issuer,
-            Subject = claimIdentities,
+            Subject = claimsIdentity,
             Expires = DateTimeWrapper.Now.AddMinutes(expireMinutes),
             SigningCredentials = signingCredentials,
         };

@@ -8,9 +8,9 @@ public sealed class RetryPolicy : IRetryPolicy
     {
         // Integer division makes each band 50 attempts wide: attempts 0-49 wait 5 s, 50-249 wait
         // 30 s, and after that 1 minute each, with no limit.
-        var retryMinutes = retryContext.PreviousRetryCount / 50;
+        var retryBand = retryContext.PreviousRetryCount / 50;
 
-        return retryMinutes switch
+        return retryBand switch
         {
             < 1 => TimeSpan.FromSeconds(5),
             < 5 => TimeSpan.FromSeconds(30),

@@ -14,7 +14,7 @@ public sealed class SignalNotifier : ISignalNotifier
     private readonly ILogger<SignalNotifier> _logger;
     private readonly IHttpClientFactory _httpClientFactory;
     private readonly JsonSerializerOptions options;
-    private static readonly int MaxRetryCount = 2;
+    private static readonly int MaxAttemptCount = 2;
     private static readonly int RetryIntervalMilliseconds = 500;
 
     public SignalNotifier(
@@ -100,10 +100,10 @@ public sealed class SignalNotifier : ISignalNotifier
 
     private async Task<bool> SendWithRetryAsync(string url, HttpClient httpClient, StringContent content, string transactionIds)
     {
-        // MaxRetryCount counts total attempts, not retries after the first: with 2, a URL is
+        // MaxAttemptCount counts total attempts, not retries after the first: with 2, a URL is
         // posted at most twice.
         int attempt = 1;
-        while (attempt <= MaxRetryCount)
+        while (attempt <= MaxAttemptCount)
         {
             try
             {
@@ -118,7 +118,7 @@ public sealed class SignalNotifier : ISignalNotifier
             {
                 _logger.LogError("發送策略訊號失敗，接收API網址 {Url} 已嘗試 {Attempt}次. 訊號id:{TransactionId}", url, attempt, transactionIds);
                 // No delay after the last attempt, so failure is reported without waiting.
-                if (attempt < MaxRetryCount)
+                if (attempt < MaxAttemptCount)
                 {
                     await Task.Delay(RetryIntervalMilliseconds);
                 }

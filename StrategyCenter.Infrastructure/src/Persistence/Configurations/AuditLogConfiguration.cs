@@ -19,11 +19,11 @@ internal sealed class AuditLogConfiguration : IEntityTypeConfiguration<AuditLogE
     {
         // The key column type follows the provider: SQL Server uses uniqueidentifier, every other
         // provider uses uuid.
-        var uuid = _database.IsSqlServer() ? "uniqueidentifier" : "uuid";
+        var uuidColumnTypeName = _database.IsSqlServer() ? "uniqueidentifier" : "uuid";
         builder.ToTable("auditLog").HasKey(log => log.Id);
         // The strongly typed id is stored as its underlying value and rebuilt with AuditLogId.From
         // when read.
-        builder.Property(log => log.Id).HasColumnName("id").HasColumnType(uuid)
+        builder.Property(log => log.Id).HasColumnName("id").HasColumnType(uuidColumnTypeName)
             .HasConversion(id => id.Value, id => AuditLogId.From(id)).IsRequired();
         builder.Property(log => log.Datetime).HasColumnName("datetime").IsRequired();
         builder.Property(log => log.Action).HasColumnName("action").HasEnumerationNameConversion().IsRequired();

@@ -25,7 +25,7 @@ internal sealed class EventLogConfiguration : IEntityTypeConfiguration<EventLogE
     {
         // https://learn.microsoft.com/en-us/dotnet/api/system.data.sqlclient.sqldbtype.uniqueidentifier
         // https://www.npgsql.org/doc/types/basic.html
-        var id_data_type = _database.IsSqlServer() ? "uniqueidentifier" : "uuid";
+        var uuidColumnTypeName = _database.IsSqlServer() ? "uniqueidentifier" : "uuid";
 
         // Unlike the rule tables, events use their own Id as a single-column key.
         builder.ToTable("eventLog").HasKey(log => log.Id);
@@ -34,7 +34,7 @@ internal sealed class EventLogConfiguration : IEntityTypeConfiguration<EventLogE
         // makes the two columns differ in type.
         builder.Property(log => log.Id)
             .HasColumnName("id")
-            .HasColumnType(id_data_type)
+            .HasColumnType(uuidColumnTypeName)
             .HasConversion(
                 id => id.Value,
                 id => EventLogId.From(id)
@@ -75,7 +75,7 @@ internal sealed class EventLogConfiguration : IEntityTypeConfiguration<EventLogE
 
         builder.Property(log => log.RequestId)
             .HasColumnName("requestId")
-            .HasColumnType(id_data_type)
+            .HasColumnType(uuidColumnTypeName)
             .HasConversion(
                     id => id.Value,
                     id => RequestId.From(id))
