@@ -18,7 +18,7 @@ public sealed class CacheService : ICacheService
 
     public void SetValue<TValue>(string cacheKey, TValue value, TimeSpan? cacheDuration = null)
     {
-        var result = memoryCache.Set(cacheKey, value, cacheDuration ?? DefaultCacheDuration);
+        memoryCache.Set(cacheKey, value, cacheDuration ?? DefaultCacheDuration);
     }
 
     public TValue? GetValue<TValue>(string cacheKey)

@@ -91,12 +91,11 @@ public sealed class SqlDbContext : DbContext
 
     public override int SaveChanges()
     {
-        var cancellationToken = CancellationToken.None;
         // The synchronous path blocks on the async helpers. It dispatches no domain events, unlike
         // SaveChangesAsync.
         BeforeSaveChanges().Wait();
         var result = base.SaveChanges();
-        AfterSaveChanges(cancellationToken).Wait();
+        AfterSaveChanges(CancellationToken.None).Wait();
 
         return result;
     }

@@ -50,8 +50,7 @@ public sealed class QuoteProvider : IQuoteProvider
             return [];
 
         var result = await response.Content.ReadAsStringAsync();
-        var priceQuotes = JsonSerializer.Deserialize<List<Quote>>(result, _options) ?? [];
-        return priceQuotes;
+        return JsonSerializer.Deserialize<List<Quote>>(result, _options) ?? [];
     }
 
     public async Task<decimal?> GetMarketPriceAsync(Symbol symbol, OrderBs bs)
@@ -168,7 +167,6 @@ public sealed class QuoteProvider : IQuoteProvider
 
         var result = await response.Content.ReadAsStringAsync();
         // The endpoint returns a list, and only its first quote is used.
-        var quotes = (JsonSerializer.Deserialize<List<Quote>>(result, _options) ?? []).FirstOrDefault();
-        return quotes;
+        return (JsonSerializer.Deserialize<List<Quote>>(result, _options) ?? []).FirstOrDefault();
     }
 }

@@ -35,14 +35,13 @@ public static class BulkInsertUtils
 
         foreach (DbProperty property in properties)
         {
-            string columnName = property.ColumnName;
             // The column takes the converter's provider type, so it holds the stored form of the
             // value, such as an enum stored as a string.
             Type columnType = property.ValueConverter?.ProviderClrType ?? property.PropertyType;
             // DataColumn does not accept Nullable<T>, so the underlying type is used and DBNull is
             // allowed instead.
             bool isNullable = Nullable.GetUnderlyingType(columnType) != null;
-            dataTable.Columns.Add(columnName, isNullable ? Nullable.GetUnderlyingType(columnType)! : columnType)
+            dataTable.Columns.Add(property.ColumnName, isNullable ? Nullable.GetUnderlyingType(columnType)! : columnType)
                 .AllowDBNull = true;
         }
 

@@ -203,8 +203,7 @@ public sealed class ContractSettlementRuleService : IContractSettlementRuleServi
             combinationOption.Price2 = OptionsHelper.CalculateOptionFinalClosePrice(combinationOption.Symbol2, settlementPrice);
         
             // Each leg is priced at its settlement value before the combination price is derived.
-            var finalClosePrice = combinationOption.CalculateCombinationPrice();
-            return finalClosePrice;
+            return combinationOption.CalculateCombinationPrice();
         }
 
         return default;

@@ -290,12 +290,10 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
                     WHERE diff <> 0;
                 ";
 
-                var param1 = strategyId.Value;
-                var param2 = symbol.Value;
                 var parameters = new Npgsql.NpgsqlParameter[]
                 {
-                    new("@strategyId", param1),
-                    new("@symbol", param2),
+                    new("@strategyId", strategyId.Value),
+                    new("@symbol", symbol.Value),
                 };
 
                 return Maybe<OpenInterest>.With((await _unitOfWork.TransactionRepository.ListAsync<OpenInterest>(query, parameters, cancellationToken)).FirstOrDefault());
@@ -320,12 +318,10 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
                     WHERE diff <> 0;
                 ";
 
-                var param1 = strategyId.Value;
-                var param2 = symbol.Value;
                 var parameters = new Microsoft.Data.SqlClient.SqlParameter[]
                 {
-                    new("@strategyId", param1),
-                    new("@symbol", param2),
+                    new("@strategyId", strategyId.Value),
+                    new("@symbol", symbol.Value),
                 };
 
                 return Maybe<OpenInterest>.With((await _unitOfWork.TransactionRepository.ListAsync<OpenInterest>(query, parameters, cancellationToken)).FirstOrDefault());
@@ -691,7 +687,7 @@ namespace StrategyCenter.Core.Domain.Services.Implementations
                         // Combinations take the time of the last open, while other symbols take
                         // the time of their last transaction of any type.
                         var lastTransactionDatetime = openTransactions.Last().Datetime;
-                        var positionDetail = new PositionDetail(oiSymbol, oi.Qty, openPositionAveragePrice, closePrice ?? null, profit.HasValue ? Math.Round(profit.Value, 2) : null, lastTransactionDatetime);
+                        var positionDetail = new PositionDetail(oiSymbol, oi.Qty, openPositionAveragePrice, closePrice, profit.HasValue ? Math.Round(profit.Value, 2) : null, lastTransactionDatetime);
                         positionDetails.Add(positionDetail);
                     }
                     else

@@ -38,9 +38,8 @@ internal sealed class ListStrategyPortfolioQueryHandler(
         var datetimeLte = DateTimeWrapper.HandleDatetimeLte(query.DatetimeLte);
 
         // Verify whether account has read permission, before fetching strategy
-        var hasReadPermission = query.HasReadPermission;
         var strategyCheckResult = await _strategyService
-            .VerifyPermissionAndGetAsync(strategyId, account.Value, hasReadPermission, cancellationToken);
+            .VerifyPermissionAndGetAsync(strategyId, account.Value, query.HasReadPermission, cancellationToken);
 
         // if has no read permission, return not found strategy error
         if (strategyCheckResult.IsNull)

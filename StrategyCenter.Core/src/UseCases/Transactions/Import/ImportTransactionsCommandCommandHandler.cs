@@ -93,16 +93,15 @@ internal sealed class ImportTransactionsCommandCommandHandler(
             allTrans.AddRange(batch);
         }
 
-        const int batchSize = BatchSize;
         // Ceiling division: 1001 fills with a batch of 500 gives 3 pages; an empty import gives 0
         // and inserts nothing.
-        var totalPages = (allTrans.Count + batchSize - 1) / batchSize;
+        var totalPages = (allTrans.Count + BatchSize - 1) / BatchSize;
 
         for (int i = 0; i < totalPages; i++)
         {
             // 在迴圈內進行 Skip 與 Take
-            var chunk = allTrans.Skip(i * batchSize)
-                .Take(batchSize)
+            var chunk = allTrans.Skip(i * BatchSize)
+                .Take(BatchSize)
                 .ToList();
 
             await _unitOfWork.TransactionRepository.BulkInsert(chunk);
