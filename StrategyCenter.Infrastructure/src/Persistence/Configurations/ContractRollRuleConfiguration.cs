@@ -24,21 +24,21 @@ internal sealed class ContractRollRuleConfiguration : IEntityTypeConfiguration<C
         // factory rejects surfaces when the row is loaded, not when it is written.
         builder.Property(r => r.SymbolRoot)
             .HasColumnName("symbolRoot")
-            .HasMaxLength(30)
+            .HasMaxLength(SymbolRoot.MaxLength)
             .HasConversion(symbolRoot => symbolRoot.Value,
                 symbolRoot => SymbolRoot.From(symbolRoot).Value)
             .IsRequired();
 
         builder.Property(r => r.PreviousContractMonth)
             .HasColumnName("previousContractMonth")
-            .HasMaxLength(10)
+            .HasMaxLength(ContractMonth.MaxLength)
             .HasConversion(month => month.Value,
                 month => ContractMonth.From(month).Value)
             .IsRequired();
 
         builder.Property(r => r.NextContractMonth)
             .HasColumnName("nextContractMonth")
-            .HasMaxLength(10)
+            .HasMaxLength(ContractMonth.MaxLength)
             .HasConversion(month => month.Value,
                 month => ContractMonth.From(month).Value)
             .IsRequired();

@@ -21,13 +21,13 @@ internal sealed class ContractSettlementRuleConfiguration : IEntityTypeConfigura
 
         builder.Property(r => r.SymbolRoot)
             .HasColumnName("symbolRoot")
-            .HasMaxLength(30)
+            .HasMaxLength(SymbolRoot.MaxLength)
             .HasConversion(symbolRoot => symbolRoot.Value, symbolRoot => SymbolRoot.From(symbolRoot).Value)
             .IsRequired();
 
         builder.Property(r => r.ContractMonth)
             .HasColumnName("contractMonth")
-            .HasMaxLength(10)
+            .HasMaxLength(ContractMonth.MaxLength)
             .HasConversion(month => month.Value, month => ContractMonth.From(month).Value)
             .IsRequired();
 

@@ -47,7 +47,7 @@ internal sealed class EventLogConfiguration : IEntityTypeConfiguration<EventLogE
 
         builder.Property(log => log.UserAccount)
             .HasColumnName("userAccount")
-            .HasMaxLength(128)
+            .HasMaxLength(UserAccount.MaxLength)
             .HasConversion(
                     account => account.Value,
                     account => UserAccount.From(account).Value)
@@ -55,7 +55,7 @@ internal sealed class EventLogConfiguration : IEntityTypeConfiguration<EventLogE
 
         builder.Property(log => log.IpAddress)
             .HasColumnName("ipAddress")
-            .HasMaxLength(20)
+            .HasMaxLength(IpAddress.MaxLength)
             .HasConversion(
                     ip => ip.Value,
                     ip => IpAddress.From(ip))

@@ -19,7 +19,7 @@ internal sealed class InstrumentConfiguration : IEntityTypeConfiguration<Instrum
         // column of the same name.
         builder.Property(inst => inst.Id)
             .HasColumnName("symbolRoot")
-            .HasMaxLength(30)
+            .HasMaxLength(SymbolRoot.MaxLength)
             .HasConversion(
                 root => root.Value,
                 root => SymbolRoot.From(root).Value
@@ -46,7 +46,7 @@ internal sealed class InstrumentConfiguration : IEntityTypeConfiguration<Instrum
         // Nullable, so an instrument can exist before a current contract month is set.
         builder.Property(inst => inst.CurrentContractMonth)
             .HasColumnName("currentContractMonth")
-            .HasMaxLength(10)
+            .HasMaxLength(ContractMonth.MaxLength)
             .HasConversion(
                 contractMonth => contractMonth.Value,
                 contractMonth => ContractMonth.From(contractMonth).Value)

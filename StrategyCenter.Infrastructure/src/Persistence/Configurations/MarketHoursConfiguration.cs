@@ -39,7 +39,7 @@ namespace StrategyCenter.Infrastructure.Persistence.Configurations
             builder.Property(mh => mh.Id)
                 .HasColumnName("name")
                 .HasConversion(name => name.Value, name => MarketHoursName.From(name).Value)
-                .HasMaxLength(64)
+                .HasMaxLength(MarketHoursName.MaxLength)
                 .IsRequired();
 
             builder.Property(mh => mh.Timezone)

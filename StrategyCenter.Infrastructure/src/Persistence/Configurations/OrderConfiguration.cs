@@ -38,7 +38,7 @@ namespace StrategyCenter.Infrastructure.Persistence.Configurations
             builder.Property(o => o.Symbol)
                 .HasColumnName("symbol")
                 .HasConversion(symbol => symbol.Value, symbol => Symbol.From(symbol).Value)
-                .HasMaxLength(30)
+                .HasMaxLength(Symbol.MaxLength)
                 .IsRequired();
 
             // decimal(15,7) allows 8 integer and 7 fraction digits, e.g. 12345678.1234567.

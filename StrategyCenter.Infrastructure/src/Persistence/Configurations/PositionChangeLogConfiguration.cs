@@ -63,7 +63,7 @@ internal sealed class PositionChangeLogConfiguration : IEntityTypeConfiguration<
         // so stored text must pass its rules.
         builder.Property(log => log.Symbol)
             .HasColumnName("symbol")
-            .HasMaxLength(30)
+            .HasMaxLength(Symbol.MaxLength)
             .HasConversion(
                 symbol => symbol.Value,
                 symbol => Symbol.From(symbol).Value

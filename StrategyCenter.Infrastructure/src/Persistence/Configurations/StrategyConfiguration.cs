@@ -29,13 +29,13 @@ internal sealed class StrategyConfiguration : IEntityTypeConfiguration<StrategyE
         
         builder.Property(s => s.UserAccount)
             .HasColumnName("userAccount")
-            .HasMaxLength(128)
+            .HasMaxLength(UserAccount.MaxLength)
             .HasConversion(account => account.Value, account => UserAccount.From(account).Value)
             .IsRequired();
 
         builder.Property(s => s.SymbolRoot)
             .HasColumnName("symbolRoot")
-            .HasMaxLength(30)
+            .HasMaxLength(SymbolRoot.MaxLength)
             .HasConversion(root => root.Value, root => SymbolRoot.From(root).Value).IsRequired();
         
         // Stored as one comma-joined string, so a root containing a comma would split into two on

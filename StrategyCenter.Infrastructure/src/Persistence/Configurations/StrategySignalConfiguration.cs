@@ -17,7 +17,7 @@ internal sealed class StrategySignalConfiguration : IEntityTypeConfiguration<Str
 
         builder.Property(s => s.Symbol)
             .HasColumnName("symbol")
-            .HasMaxLength(30)
+            .HasMaxLength(Symbol.MaxLength)
             .HasConversion(symbol => symbol.Value, symbol => Symbol.From(symbol).Value)
             .IsRequired();
 

@@ -22,7 +22,7 @@ internal sealed class StrategyTagConfiguration : IEntityTypeConfiguration<Strate
         
         builder.Property(t => t.TagName)
             .HasColumnName("tagName")
-            .HasMaxLength(128)
+            .HasMaxLength(TagName.MaxLength)
             .HasConversion(tag => tag.Value, tag => TagName.From(tag).Value)
             .IsRequired();
 

@@ -18,7 +18,7 @@ internal sealed class TradingSymbolRootConfiguration : IEntityTypeConfiguration<
         // column.
         builder.Property(s => s.Id)
             .HasColumnName("id")
-            .HasMaxLength(30)
+            .HasMaxLength(SymbolRoot.MaxLength)
             .HasConversion(symbolRoot => symbolRoot.Value, symbolRoot => SymbolRoot.From(symbolRoot).Value)
             .IsRequired();
 

@@ -39,7 +39,7 @@ internal sealed class TransactionConfiguration : IEntityTypeConfiguration<Transa
         // rejected by that factory surfaces on read.
         builder.Property(t => t.Symbol)
                .HasColumnName("symbol")
-               .HasMaxLength(30)
+               .HasMaxLength(Symbol.MaxLength)
                .HasConversion(symbol => symbol.Value, symbol => Symbol.From(symbol).Value)
                .IsRequired();
 

@@ -20,7 +20,7 @@ internal sealed class UserConfiguration : IEntityTypeConfiguration<UserEntity>
         // The account string itself is the primary key, capped at 128 characters.
         builder.Property(user => user.Id)
             .HasColumnName("account")
-            .HasMaxLength(128)
+            .HasMaxLength(UserAccount.MaxLength)
             .HasConversion(account => account.Value, account => UserAccount.From(account).Value)
             .IsRequired();
 

@@ -116,7 +116,7 @@ public sealed class ListStrategiesPortfolioQueryHandler(IUnitOfWork _unitOfWork,
     /// </summary>
     private static List<PortfolioEntity> AggregatePortfoliosByDate(List<PortfolioEntity> portfolios)
     {
-        var strategyId = StrategyId.From(-1);
+        var strategyId = StrategyId.Null;
         return portfolios
             .GroupBy(p => p.Datetime)
             .Select(g => PortfolioEntity.Create(

@@ -108,7 +108,7 @@ public sealed class UpdateStrategyCommandHandler(IUnitOfWork _unitOfWork, IStrat
 
 			// Create new tags
 			List<TagName> tagNames = [.. command.Tags
-				.Where(t => t.Length < 128)
+				.Where(t => t.Length < TagName.MaxLength)
 				.Select(t => TagName.From(t).Value)];
 
 			List<StrategyTagEntity> newTags = [.. tagNames
