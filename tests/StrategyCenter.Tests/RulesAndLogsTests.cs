@@ -36,7 +36,7 @@ public sealed class RulesAndLogsTests(ProgramFixture program)
     [Fact]
     public async Task A_due_roll_rule_moves_positions_to_the_next_contract_and_one_without_prices_fails()
     {
-        var id = await StrategyOnOwnRoot("rules-b-roll");
+        var id = await StrategyOnOwnRoot("rules-roll");
         await program.ChangePosition(id, 2, 20000m, $"{Root}-2612");
         await program.SetPrice($"{Root}-2701", 20080m, 20079m, 20081m);
         var due = DateTime.UtcNow.AddMinutes(-1);
@@ -75,7 +75,7 @@ public sealed class RulesAndLogsTests(ProgramFixture program)
     [Fact]
     public async Task A_due_settlement_rule_closes_positions_at_its_price_and_one_without_price_stays_untriggered()
     {
-        var id = await StrategyOnOwnRoot("rules-b-settle");
+        var id = await StrategyOnOwnRoot("rules-settle");
         await program.ChangePosition(id, -1, 20000m, $"{Root}-2709");
         var due = DateTime.UtcNow.AddMinutes(-1);
         await program.Ok("CreateContractSettlementRuleCommand", new { symbolRoot = Root, contractMonth = "202709", settlementPrice = 20300m, scheduleDatetime = due });

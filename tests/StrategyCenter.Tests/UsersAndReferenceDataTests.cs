@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 
 namespace StrategyCenter.Tests;
 
-/// <summary>Users and their tokens (J2, J3).</summary>
+/// <summary>Users and their tokens.</summary>
 [Collection(nameof(ProgramCollection))]
 public sealed class UserTests(ProgramFixture program)
 {
@@ -48,7 +48,7 @@ public sealed class UserTests(ProgramFixture program)
     private static IEnumerable<string> Accounts(JsonNode users) => users.AsArray().Select(u => u!["account"]!.GetValue<string>());
 }
 
-/// <summary>Market hours, instruments and trading symbol roots (J4, J5, J6).</summary>
+/// <summary>Market hours, instruments and trading symbol roots.</summary>
 [Collection(nameof(ProgramCollection))]
 public sealed class ReferenceDataTests(ProgramFixture program)
 {
