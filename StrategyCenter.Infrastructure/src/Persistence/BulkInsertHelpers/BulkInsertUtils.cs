@@ -128,7 +128,7 @@ public static class BulkInsertUtils
         {
             var subPropertyMapping = ownedEntityType!.FindProperty(subProp.Name);
             if (subPropertyMapping == null) continue;
-            var columnName = subPropertyMapping?.FindColumn(storeObject)?.Name;
+            var columnName = subPropertyMapping.FindColumn(storeObject)?.Name;
             yield return new DbProperty
             {
                 ColumnName = columnName!,
@@ -136,7 +136,7 @@ public static class BulkInsertUtils
                     ? subProp.GetValue(ownedValue)
                     : null,
                 PropertyType = subProp.PropertyType,
-                ValueConverter = BulkInsertUtils.ResolveValueConverter(subPropertyMapping!)
+                ValueConverter = BulkInsertUtils.ResolveValueConverter(subPropertyMapping)
             };
         }
     }
