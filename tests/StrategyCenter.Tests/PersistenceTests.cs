@@ -67,6 +67,20 @@ public sealed class PersistenceTests(ProgramFixture program)
 
         await ProgramFixture.Eventually(() => InScope(async unitOfWork =>
             await unitOfWork.PerformanceOverviewRepository.CountAsync(o => o.StrategyId == strategy.Id) == 10));
+
+        // In a transaction, a change the database refuses at its commit (a root the seed holds) stores
+        // none of the transaction's changes.
+        var rolledBack = StrategyEntity.Create("persist-rolled-back", "persist-rolled-back", UserAccount.From("test001").Value, SymbolRoot.From("TX").Value,
+            ["TXF"], "test", 1, BarType.Minutes, 100000, Currency.TWD, 5, 3);
+        await InScope(async unitOfWork =>
+        {
+            await unitOfWork.BeginTransactionAsync();
+            unitOfWork.StrategyRepository.Add(rolledBack);
+            await unitOfWork.CommitAsync();
+            unitOfWork.TradingSymbolRootRepository.Add(TradingSymbolRootEntity.Create(SymbolRoot.From("TXF").Value, "大台指期"));
+            await Assert.ThrowsAsync<DbUpdateException>(() => unitOfWork.CommitTransactionAsync());
+        });
+        Assert.False(await InScope(unitOfWork => unitOfWork.StrategyRepository.AnyAsync(s => s.Id == rolledBack.Id)));
     }
 
     [Fact]

@@ -110,9 +110,11 @@ public sealed class SqlDbContext : DbContext
             .Where(e => e.GetDomainEvents().Any())
             .ToArray();
 
-        // Events are raised only after the data is committed, so handlers see persisted state.
+        // Events are raised only after the data is committed, so handlers see persisted state:
+        // inside an open transaction they stay on the entities for the save after its commit.
         // They run before the audit rows are saved.
-        await _domainEventDispatcher.DispatchAndClearDomainEvents(entities);
+        if (Database.CurrentTransaction is null)
+            await _domainEventDispatcher.DispatchAndClearDomainEvents(entities);
         await AfterSaveChanges(cancellationToken);
 
         return result;

@@ -78,13 +78,15 @@ public class UnitOfWork(SqlDbContext dbContext) : IUnitOfWork
     {
         if (_dbTransaction is not null)
         {
-            // The transaction commits before pending changes are saved. That save therefore runs
-            // outside the transaction, and with auditing it includes its own second save.
-            await _dbTransaction.CommitAsync(cancellationToken);
+            // Pending changes, and with auditing their audit rows, are saved inside the transaction
+            // before it commits, so they are stored together or not at all.
             await CommitAsync(cancellationToken);
+            await _dbTransaction.CommitAsync(cancellationToken);
             // The handle is cleared only after both awaits succeed. If either throws, it stays set
             // and a later rollback still applies to it.
             _dbTransaction = null;
+            // The save inside the transaction held back its domain events; this one raises them.
+            await CommitAsync(cancellationToken);
         }
     }
 

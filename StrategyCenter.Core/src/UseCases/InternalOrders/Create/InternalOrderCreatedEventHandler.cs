@@ -31,22 +31,19 @@ internal sealed class InternalOrderCreatedEventHandler : IDomainEventHandler<Int
 		var useMarketPrice = internalOrder.OrderType == OrderType.Market && ConfigurationHelper.UseRealtimePrice;
 		var newTransactions = await _transactionService.CreateFromInternalOrder(internalOrder, currentPosition, useMarketPrice, cancellationToken);
 
-		// New transactions are committed in their own database transaction before the order is
-		// marked done, so a failure here leaves the order status unchanged.
+		// New transactions and the order's done status are committed in one database transaction,
+		// so a failure stores neither and leaves the order status unchanged.
 		await _unitOfWork.BeginTransactionAsync(System.Data.IsolationLevel.ReadCommitted, cancellationToken);
 		// 保存新Transactions
 		foreach (var newTx in newTransactions)
 			_unitOfWork.TransactionRepository.Add(newTx);
-		await _unitOfWork.CommitTransactionAsync(cancellationToken);
 
 		// 更新指令狀態
 		_unitOfWork.InternalOrderRepository.Attach(internalOrder);
 		internalOrder
 			.SetOrderStatus(OrderStatus.Done)
 			.SetDealedDatetime();
-		// The order status is saved by a separate commit, so the transactions can be stored while
-		// this step fails.
-		await _unitOfWork.CommitAsync(cancellationToken);
+		await _unitOfWork.CommitTransactionAsync(cancellationToken);
 
 		// Replays each new transaction onto the prior position; whenever the running total returns
 		// to zero the position is flat and trades up to that transaction are archived. Example:
