@@ -57,8 +57,9 @@ public sealed class PersistenceTests(ProgramFixture program)
     [Fact]
     public async Task A_strategy_saved_through_the_unit_of_work_raises_the_event_that_makes_its_overviews()
     {
-        var strategy = StrategyEntity.Create("persist-event", "persist-event", UserAccount.From("test001").Value, SymbolRoot.From("TX").Value,
+        StrategyEntity Strategy(string name) => StrategyEntity.Create(name, name, UserAccount.From("test001").Value, SymbolRoot.From("TX").Value,
             ["TXF"], "test", 1, BarType.Minutes, 100000, Currency.TWD, 5, 3);
+        var strategy = Strategy("persist-event");
         await InScope(async unitOfWork =>
         {
             unitOfWork.StrategyRepository.Add(strategy);
@@ -70,8 +71,7 @@ public sealed class PersistenceTests(ProgramFixture program)
 
         // In a transaction, a change the database refuses at its commit (a root the seed holds) stores
         // none of the transaction's changes.
-        var rolledBack = StrategyEntity.Create("persist-rolled-back", "persist-rolled-back", UserAccount.From("test001").Value, SymbolRoot.From("TX").Value,
-            ["TXF"], "test", 1, BarType.Minutes, 100000, Currency.TWD, 5, 3);
+        var rolledBack = Strategy("persist-rolled-back");
         await InScope(async unitOfWork =>
         {
             await unitOfWork.BeginTransactionAsync();
